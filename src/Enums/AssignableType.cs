@@ -1,0 +1,8 @@
+namespace ZalvoNia.Enums
+{
+    public enum AssignableType
+    {
+        User,
+        Group
+    }
+}

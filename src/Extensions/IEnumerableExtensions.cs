@@ -1,0 +1,39 @@
+/*
+ * Splits lists into chunks and averages long values.
+ */
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace ZalvoNia.Extensions
+{
+    public static class IEnumerableExtensions
+    {
+        public static IEnumerable<List<T>> SplitList<T>(this List<T> items, int noOfChunks)
+        {
+            // Chunk size is rounded up, so fewer chunks than requested can come back: 10 items
+            // into 3 gives 4, 4, 2, and 5 items into 4 gives 2, 2, 1. An empty list yields
+            // nothing.
+            int chunkSize = (int)Math.Ceiling((double)items.Count / noOfChunks);
+            for (int i = 0; i < items.Count; i += chunkSize)
+            {
+                yield return items.GetRange(i, Math.Min(chunkSize, items.Count - i));
+            }
+        }
+
+        public static long AverageSafe(this IEnumerable<long> longs)
+        {
+            // Each item is divided by the count before summing, using integer arithmetic, so [3,
+            // 3, 3] gives 3 but [1, 2] gives 0 + 1 = 1. An empty sequence returns 0 without
+            // dividing, and the sequence is enumerated twice.
+            long count = longs.Count();
+            long avergage = 0;
+
+            foreach (long item in longs) {
+                avergage += item / count;
+            }
+
+            return avergage;
+        }
+    }
+}

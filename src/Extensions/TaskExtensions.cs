@@ -1,0 +1,26 @@
+/*
+ * Awaits a task under a Polly policy that catches any exception and, up to retryCount times, waits
+ * delaySeconds before awaiting it again. The onRetry callback does nothing.
+ */
+using System;
+using System.Threading.Tasks;
+using Polly;
+
+namespace ZalvoNia.Extensions
+{
+    public static class TaskExtensions
+    {
+        public async static Task<T> Polly<T>(
+            this Task<T> task,
+            int retryCount = 1,
+            int delaySeconds = 10)
+        => await Policy.Handle<Exception>()
+                .WaitAndRetryAsync(retryCount,
+                    retryAttempt => TimeSpan.FromSeconds(delaySeconds),
+                    onRetry: (exception, timeSpan, context) =>
+                    {
+                        return;
+                    })
+                .ExecuteAsync(async () => await task);
+    }
+}

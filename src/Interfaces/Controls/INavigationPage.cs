@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace ZalvoNia.Interfaces.Controls
+{
+    public interface INavigationPage
+    {
+        Task OnPopupClose();
+    }
+}

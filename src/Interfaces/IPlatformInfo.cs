@@ -1,0 +1,9 @@
+namespace ZalvoNia.Interfaces
+{
+    public interface IPlatformInfo
+    {
+        bool IsNotched { get; }
+
+        bool IsCompromised { get; }
+    }
+}

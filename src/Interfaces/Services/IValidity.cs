@@ -1,0 +1,7 @@
+namespace ZalvoNia.Interfaces.Services
+{
+    public interface IValidity
+    {
+        bool IsValid { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace ZalvoNia.Models
+{
+    public class ContactUsApiModel
+    {
+        public String Message { get; set; }
+    }
+}

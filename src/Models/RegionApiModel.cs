@@ -1,0 +1,8 @@
+namespace ZalvoNia.Models
+{
+    public class RegionApiModel
+    {
+        public string name { get; set; }
+        public string url { get; set; }
+    }
+}

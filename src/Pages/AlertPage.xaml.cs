@@ -1,0 +1,25 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+using Syncfusion.SfGauge.XForms;
+using ZalvoNia.ViewModels;
+
+using Xamarin.Essentials;
+using ZalvoNia.Models.UserPreferences;
+
+using ZalvoNia.Infrastructure;
+
+namespace ZalvoNia.Pages
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class AlertPage : ContentPage
+    {
+        AlertViewModel _ViewData = new AlertViewModel();
+        public AlertPage()
+        {
+            InitializeComponent();
+            this.BindingContext = _ViewData; 
+        }
+
+    }
+}

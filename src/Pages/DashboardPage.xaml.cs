@@ -1,0 +1,115 @@
+using System;
+using System.Collections.ObjectModel;
+using Autofac;
+using ZalvoNia.Helpers;
+using ZalvoNia.Model;
+using ZalvoNia.UserControls;
+using ZalvoNia.ViewModels;
+using Syncfusion.SfChart.XForms;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+namespace ZalvoNia.Pages
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class DashboardPage : ContentPage
+    {
+        private DashboardViewModel _dashbordViewModel = new DashboardViewModel();
+        public DashboardPage()
+        {
+            InitializeComponent();
+            picker.Items.Add("All");
+            picker.Items.Add("Suspisious");
+            picker.SelectedItem = picker.Items[0];
+
+            BindingContext = DI.Container.Resolve<DashboardViewModel>();
+
+        }
+        private void SuspiciousTapped(object sender, EventArgs e)
+        {
+            Model.Dashboard dashboard = new Model.Dashboard();
+            dashboard.Alert = "16";
+            dashboard.Detail = "Suspicious Detail";
+            var data = new ObservableCollection<ChartDataPoint>()
+                        {
+                           new ChartDataPoint("Jan", 9),
+                           new ChartDataPoint("Feb", 12),
+                           new ChartDataPoint("Mar", 10),
+                           new ChartDataPoint("Apr", 15),
+                           new ChartDataPoint("May", 19),
+                           new ChartDataPoint("Jun", 22),
+                           new ChartDataPoint("Jul", 21),
+                           new ChartDataPoint("Aug", 28),
+                           new ChartDataPoint("Sep", 33),
+                       };
+            dashboard.Data = data;
+            _dashbordViewModel.UpdateData(dashboard);
+            resetTapMenu();
+            SelectorSuspicious.Color = Color.FromHex("#f39c12");
+            MainChart.Color = Color.FromHex("#f39c12");
+            ChartDataPoint.MarkerColor = Color.FromHex("#f39c12");
+
+            SelectorSuspicious.IsVisible = true;
+        }
+
+        private void AllTapped(object sender, EventArgs e)
+        {
+            _dashbordViewModel.initTempData();
+            resetTapMenu();
+            SelectorAll.Color = Color.FromHex("#e74c3c");
+            MainChart.Color = Color.FromHex("#e74c3c");
+            ChartDataPoint.MarkerColor = Color.FromHex("#e74c3c");
+
+            SelectorAll.IsVisible = true;
+        }
+
+        private void FileTapped(object sender, EventArgs e)
+        {
+            resetTapMenu();
+            _dashbordViewModel.initTempData();
+            SelectorFile.Color = Color.FromHex("#2ecc71");
+            MainChart.Color = Color.FromHex("#2ecc71");
+            ChartDataPoint.MarkerColor = Color.FromHex("#2ecc71");
+
+            SelectorFile.IsVisible = true;
+        }
+
+        private void MuteTapped(object sender, EventArgs e)
+        {
+            resetTapMenu();
+            _dashbordViewModel.initTempData();
+            SelectorMute.Color = Color.FromHex("#e67e22");
+            MainChart.Color = Color.FromHex("#e67e22");
+            ChartDataPoint.MarkerColor = Color.FromHex("#e67e22");
+
+
+            SelectorMute.IsVisible = true;
+        }
+
+        private void ExclamationTapped(object sender, EventArgs e)
+        {
+            resetTapMenu();
+            _dashbordViewModel.initTempData();
+            SelectorExclamation.Color = Color.FromHex("#9b59b6");
+            MainChart.Color = Color.FromHex("#9b59b6");
+            ChartDataPoint.MarkerColor = Color.FromHex("#9b59b6");
+
+            SelectorExclamation.IsVisible = true;
+        }
+        
+
+        private void AlertTapped(object sender, EventArgs e)
+        {
+           
+
+        }
+
+        private void resetTapMenu()
+        {
+            SelectorSuspicious.IsVisible = false;
+            SelectorAll.IsVisible = false;
+            SelectorExclamation.IsVisible = false;
+            SelectorFile.IsVisible = false;
+            SelectorMute.IsVisible = false;
+        }
+    }
+}

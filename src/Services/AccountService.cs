@@ -1,0 +1,159 @@
+using ZalvoNia.Constants;
+using ZalvoNia.Extensions;
+using ZalvoNia.Interfaces.API;
+using ZalvoNia.Interfaces.Services;
+using ZalvoNia.Models;
+
+using Refit;
+
+using System;
+using System.Threading.Tasks;
+
+namespace ZalvoNia.Services
+{
+    public class AccountService : IAccountService
+    {
+        public AccountService()
+        {
+        }
+
+        public async Task<RefitResponse<ZalvoNiaResponse<TokenApiModel>>> Login([Body] TokenBM model)
+        {
+            try
+            {
+                var response = await RestService.For<IAccountApi>(AppSettings.ZalvoNiaHttpClient).Login(model).Polly();
+
+                return new RefitResponse<ZalvoNiaResponse<TokenApiModel>>(response);
+            }
+            catch (Exception ex)
+            {
+                return new RefitResponse<ZalvoNiaResponse<TokenApiModel>>(ex);
+            }
+        }
+        public async Task<RefitResponse<ZalvoNiaResponse<TokenApiModel>>> Refresh([Body] RefreshTokenBM model)
+        {
+            try
+            {
+                var response = await RestService.For<IAccountApi>(AppSettings.ZalvoNiaHttpClient).Refresh(model).Polly();
+
+                return new RefitResponse<ZalvoNiaResponse<TokenApiModel>>(response);
+            }
+            catch (Exception ex)
+            {
+                return new RefitResponse<ZalvoNiaResponse<TokenApiModel>>(ex);
+            }
+        }
+        public async Task<RefitResponse<ZalvoNiaResponse<object>>> Logout(string mobiledeviceId)
+        {
+            try
+            {
+                var response = await RestService.For<IAccountApi>(AppSettings.ZalvoNiaHttpClient).Logout(mobiledeviceId).Polly();
+
+                return new RefitResponse<ZalvoNiaResponse<object>>(response);
+            }
+            catch (Exception ex)
+            {
+                return new RefitResponse<ZalvoNiaResponse<object>>(ex);
+            }
+        }
+        public async Task<RefitResponse<ZalvoNiaResponse<object>>> Register([Body] AccountRegisterBM model)
+        {
+            try
+            {
+                var response = await RestService.For<IAccountApi>(AppSettings.ZalvoNiaHttpClient).Register(model).Polly();
+
+                return new RefitResponse<ZalvoNiaResponse<object>>(response);
+            }
+            catch (Exception ex)
+            {
+                return new RefitResponse<ZalvoNiaResponse<object>>(ex);
+            }
+        }
+        public async Task<RefitResponse<ZalvoNiaResponse<object>>> ChangePassword([Body] ChangePasswordBM model)
+        {
+            try
+            {
+                var response = await RestService.For<IAccountApi>(AppSettings.ZalvoNiaHttpClient).ChangePassword(model).Polly();
+
+                if (response.Content.Errors.Count == 0)
+                {
+                    return new RefitResponse<ZalvoNiaResponse<object>>(response);
+                }
+                else
+                {
+                    return new RefitResponse<ZalvoNiaResponse<object>>(new Exception(response.Content.Errors[0]));
+                }
+            }
+            catch (Exception ex)
+            {
+                return new RefitResponse<ZalvoNiaResponse<object>>(ex);
+            }
+        }
+
+        public async Task<RefitResponse<ZalvoNiaResponse<object>>> AddResetRequest(string username)
+        {
+            try
+            {
+                var response = await RestService.For<IAccountApi>(AppSettings.ZalvoNiaHttpClient).AddResetRequest(username).Polly();
+
+                return new RefitResponse<ZalvoNiaResponse<object>>(response);
+            }
+            catch (Exception ex)
+            {
+                return new RefitResponse<ZalvoNiaResponse<object>>(ex);
+            }
+        }
+        public async Task<RefitResponse<ZalvoNiaResponse<UserElementsApiModel>>> UserElements()
+        {
+            try
+            {
+                var response = await RestService.For<IAccountApi>(AppSettings.ZalvoNiaHttpClient).UserElements().Polly();
+
+                return new RefitResponse<ZalvoNiaResponse<UserElementsApiModel>>(response);
+            }
+            catch (Exception ex)
+            {
+                return new RefitResponse<ZalvoNiaResponse<UserElementsApiModel>>(ex);
+            }
+        }
+        public async Task<RefitResponse<ZalvoNiaResponse<AssignableUsersApiModel>>> Assignable()
+        {
+            try
+            {
+                var response = await RestService.For<IAccountApi>(AppSettings.ZalvoNiaHttpClient).Assignable().Polly();
+
+                return new RefitResponse<ZalvoNiaResponse<AssignableUsersApiModel>>(response);
+            }
+            catch (Exception ex)
+            {
+                return new RefitResponse<ZalvoNiaResponse<AssignableUsersApiModel>>(ex);
+            }
+        }
+        public async Task<RefitResponse<ZalvoNiaResponse<PasswordPolicyApiModel>>> UserPasswordPolicy()
+        {
+            try
+            {
+                var response = await RestService.For<IAccountApi>(AppSettings.ZalvoNiaHttpClient).UserPasswordPolicy().Polly();
+
+                return new RefitResponse<ZalvoNiaResponse<PasswordPolicyApiModel>>(response);
+            }
+            catch (Exception ex)
+            {
+                return new RefitResponse<ZalvoNiaResponse<PasswordPolicyApiModel>>(ex);
+            }
+        }
+        public async Task<RefitResponse<ZalvoNiaResponse<object>>> ResetPassword([Body] ResetPasswordBM model)
+        {
+            try
+            {
+                var response = await RestService.For<IAccountApi>(AppSettings.ZalvoNiaHttpClient).ResetPassword(model).Polly();
+
+                return new RefitResponse<ZalvoNiaResponse<object>>(response);
+            }
+            catch (Exception ex)
+            {
+                return new RefitResponse<ZalvoNiaResponse<object>>(ex);
+            }
+        }
+    }
+}

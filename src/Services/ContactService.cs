@@ -1,0 +1,30 @@
+using ZalvoNia.Constants;
+using ZalvoNia.Extensions;
+using ZalvoNia.Interfaces.API;
+using ZalvoNia.Interfaces.Services;
+using ZalvoNia.Models;
+
+using Refit;
+
+using System;
+using System.Threading.Tasks;
+
+namespace ZalvoNia.Services
+{
+    public class ContactService : IContactService
+    {
+        public async Task<RefitResponse<ZalvoNiaResponse<ContactUsApiModel>>> Send([Body] ContactUsBM model)
+        {
+            try
+            {
+                var response = await RestService.For<IContactApi>(AppSettings.ZalvoNiaHttpClient).Send(model).Polly();
+
+                return new RefitResponse<ZalvoNiaResponse<ContactUsApiModel>>(response);
+            }
+            catch (Exception ex)
+            {
+                return new RefitResponse<ZalvoNiaResponse<ContactUsApiModel>>(ex);
+            }
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using ZalvoNia.Constants;
+using ZalvoNia.Extensions;
+using ZalvoNia.Interfaces.API;
+using ZalvoNia.Interfaces.Services;
+using ZalvoNia.Models;
+
+using Refit;
+
+using System;
+using System.Threading.Tasks;
+
+namespace ZalvoNia.Services
+{
+    public class ISREService : IISREService
+    {
+        private readonly IIsreApi _isreServiceApi = RestService.For<IIsreApi>(AppSettings.ZalvoNiaHttpClient);
+
+        public async Task<RefitResponse<ZalvoNiaResponse<ISREVM>>> GetLevel()
+        {
+            try
+            {
+                var response = await _isreServiceApi.GetLevel().Polly();
+
+                return new RefitResponse<ZalvoNiaResponse<ISREVM>>(response);
+            }
+            catch (Exception ex)
+            {
+                return new RefitResponse<ZalvoNiaResponse<ISREVM>>(ex);
+            }
+        }
+    }
+}

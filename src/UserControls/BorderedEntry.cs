@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+namespace ZalvoNia.UserControls
+{
+		public class BorderedEntry : Entry
+		{
+			public BorderedEntry()
+			{
+
+			}
+		}
+}

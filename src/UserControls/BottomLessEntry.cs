@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+namespace ZalvoNia.UserControls
+{
+		public class BottomLessEntry : Entry
+		{
+			public BottomLessEntry()
+			{
+
+			}
+		}
+}

@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+namespace ZalvoNia.UserControls.Chart
+{
+	public partial class ChartLegendView : ListView
+	{
+		public ChartLegendView()
+		{
+			InitializeComponent();
+		}
+	}
+}

@@ -1,0 +1,4 @@
+namespace ZalvoNia.UserControls
+{
+    public delegate void RepeaterViewItemAddedEventHandler(object sender, RepeaterViewItemAddedEventArgs args);
+}

@@ -1,0 +1,9 @@
+namespace ZalvoNia.ViewModels.Charts
+{
+    public class ChartLegendViewModel : ChartViewModel
+    {
+        public ChartLegendViewModel()
+        {
+        }
+    }
+}
