@@ -7,6 +7,7 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading;
 using System.Net.Http.Headers;
+using Refit;
 
 namespace ZalvoNia.Constants
 {
@@ -27,6 +28,10 @@ namespace ZalvoNia.Constants
 
         public static string FirebaseTokenName = "FirebaseToken";
 
+        public static readonly RefitSettings RefitSettings = new RefitSettings(new NewtonsoftJsonContentSerializer());
+
+        private static string _hostSetting => System.Environment.GetEnvironmentVariable("ZALVONIA_API_HOST");
+
         private static string _apihost = _urlApiHost;
 
         public static void SetDefaultHost()
@@ -46,6 +51,9 @@ namespace ZalvoNia.Constants
         {
             get
             {
+                if (!string.IsNullOrEmpty(_hostSetting))
+                    return _hostSetting;
+
                 switch (Environment)
                 {
                     case AppEnvironment.Development:
@@ -64,6 +72,9 @@ namespace ZalvoNia.Constants
         {
             get
             {
+                if (!string.IsNullOrEmpty(_hostSetting))
+                    return _hostSetting;
+
                 switch (Environment)
                 {
                     case AppEnvironment.Development:

@@ -4,6 +4,7 @@ namespace ZalvoNia.Enums
     {
         Unset = 0,
         Pin = 1,
+        Password = 2,
         Both = 3
     }
 }

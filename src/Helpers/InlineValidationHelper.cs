@@ -110,8 +110,8 @@ namespace ZalvoNia.Helpers
                     else if (currentNonAlphanumericChars < passwordPolicy.PasswordNonAlphanumericCharactersNum) {
                         context.AddFailure($"Needs a minimum of {passwordPolicy.PasswordNonAlphanumericCharactersNum} character(s) that are not numbers or letters");
                     }
-                    else if (currentUpperChars < passwordPolicy.PasswordNonAlphanumericCharactersNum) {
-                        context.AddFailure($"Needs a minimum of {passwordPolicy.PasswordNonAlphanumericCharactersNum} uppercase letters");
+                    else if (currentUpperChars < passwordPolicy.PasswordUppercaseNum) {
+                        context.AddFailure($"Needs a minimum of {passwordPolicy.PasswordUppercaseNum} uppercase letters");
                     }
                     // The confirmation check is separate from the chain, so it can add a second
                     // failure. It reads confirmWith.Value when validation runs, so later edits to

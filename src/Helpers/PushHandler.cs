@@ -144,21 +144,21 @@ namespace ZalvoNia.Helpers
             // Go to Menu -> Incidents
             if(PushData.Page == "Incident_ById") {
                 _storageService.CurrentMenu = "ColorStateOfIncidents";
-                await _navigationService.ShowPageAsync(typeof(ViewModels.Pages.IncidentsMainPageViewModel), animated: true);
+                await _navigationService.ShowPageAsync(typeof(ViewModels.Pages.IncidentsMainPageViewModel), menuEnabled: true);
             }
 
             // Go to Menu -> Threat Alert
             else if (PushData.Page == "ThreatIntelligence_GetThreatLevel")
             {
                 _storageService.CurrentMenu = "ColorStateOfThreatAlert";
-                await _navigationService.ShowPageAsync(typeof(ViewModels.Pages.ThreatAlertPageViewModel), animated: true);
+                await _navigationService.ShowPageAsync(typeof(ViewModels.Pages.ThreatAlertPageViewModel), menuEnabled: true);
             }
 
             // Go to Menu -> Incidents
             else if (PushData.Page == "Incidents_AssignTo")
             {
                 _storageService.CurrentMenu = "ColorStateOfIncidents";
-                await _navigationService.ShowPageAsync(typeof(ViewModels.Pages.IncidentsMainPageViewModel), animated: true);
+                await _navigationService.ShowPageAsync(typeof(ViewModels.Pages.IncidentsMainPageViewModel), menuEnabled: true);
             }
 
             // Wrong push object, erase it

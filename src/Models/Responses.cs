@@ -72,7 +72,7 @@ namespace ZalvoNia.Models
         {
         }
 
-        public RefitResponse(T data, ApiException exception)
+        public RefitResponse(T data, ApiExceptionBase exception)
             : base(data)
         {
             if (exception != null)

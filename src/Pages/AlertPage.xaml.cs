@@ -5,9 +5,7 @@ using Syncfusion.SfGauge.XForms;
 using ZalvoNia.ViewModels;
 
 using Xamarin.Essentials;
-using ZalvoNia.Models.UserPreferences;
 
-using ZalvoNia.Infrastructure;
 
 namespace ZalvoNia.Pages
 {

@@ -17,7 +17,7 @@ namespace ZalvoNia.Services
         {
             try
             {
-                var response = await RestService.For<IAlertsApi>(AppSettings.ZalvoNiaHttpClient).Severity(severity).Polly();
+                var response = await RestService.For<IAlertsApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).Severity(severity).Polly();
 
                 return new RefitResponse<ZalvoNiaResponse<AlertsSeverityApiModel>>(response);
             }

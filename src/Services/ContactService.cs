@@ -17,7 +17,7 @@ namespace ZalvoNia.Services
         {
             try
             {
-                var response = await RestService.For<IContactApi>(AppSettings.ZalvoNiaHttpClient).Send(model).Polly();
+                var response = await RestService.For<IContactApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).Send(model).Polly();
 
                 return new RefitResponse<ZalvoNiaResponse<ContactUsApiModel>>(response);
             }

@@ -17,7 +17,7 @@ namespace ZalvoNia.Services
         {
             try
             {
-                var response = await RestService.For<IFunnelApi>(AppSettings.ZalvoNiaHttpClient).Funnel().Polly();
+                var response = await RestService.For<IFunnelApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).Funnel().Polly();
 
                 return new RefitResponse<ZalvoNiaResponse<FunnelAlertsIncidentsApiModel>>(response);
             }

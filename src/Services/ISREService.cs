@@ -13,7 +13,7 @@ namespace ZalvoNia.Services
 {
     public class ISREService : IISREService
     {
-        private readonly IIsreApi _isreServiceApi = RestService.For<IIsreApi>(AppSettings.ZalvoNiaHttpClient);
+        private readonly IIsreApi _isreServiceApi = RestService.For<IIsreApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings);
 
         public async Task<RefitResponse<ZalvoNiaResponse<ISREVM>>> GetLevel()
         {

@@ -17,7 +17,7 @@ namespace ZalvoNia.Services
         {
             try
             {
-                var response = await RestService.For<IIncidentsApi>(AppSettings.ZalvoNiaHttpClient).Status(status).Polly();
+                var response = await RestService.For<IIncidentsApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).Status(status).Polly();
 
                 return new RefitResponse<ZalvoNiaResponse<IncidentsStatusApiModel>>(response);
             }
@@ -30,7 +30,7 @@ namespace ZalvoNia.Services
         {
             try
             {
-                var response = await RestService.For<IIncidentsApi>(AppSettings.ZalvoNiaHttpClient).Incident(id).Polly();
+                var response = await RestService.For<IIncidentsApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).Incident(id).Polly();
 
                 return new RefitResponse<ZalvoNiaResponse<IncidentApiModel>>(response);
             }
@@ -43,7 +43,7 @@ namespace ZalvoNia.Services
         {
             try
             {
-                var response = await RestService.For<IIncidentsApi>(AppSettings.ZalvoNiaHttpClient).Assign(model).Polly();
+                var response = await RestService.For<IIncidentsApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).Assign(model).Polly();
 
                 return new RefitResponse<ZalvoNiaResponse<IncidentAssignApiViewModel>>(response);
             }

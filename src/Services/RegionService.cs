@@ -10,7 +10,7 @@ namespace ZalvoNia.Services
 {
     public class RegionService : IRegionService
     {
-        private readonly IRegionApi _regionServiceApi = RestService.For<IRegionApi>(AppSettings.RegionHttpClient);
+        private readonly IRegionApi _regionServiceApi = RestService.For<IRegionApi>(AppSettings.RegionHttpClient, AppSettings.RefitSettings);
 
         public async Task<RefitResponse<ZalvoNiaResponse<RegionApiModel>>> GetUserRegion(string username)
         {

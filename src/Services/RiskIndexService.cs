@@ -10,7 +10,7 @@ namespace ZalvoNia.Services
 {
     public class RiskIndexService : IRiskIndexService
     {
-        private readonly IRiskIndexApi _riskIndexApi = RestService.For<IRiskIndexApi>(AppSettings.ZalvoNiaHttpClient);
+        private readonly IRiskIndexApi _riskIndexApi = RestService.For<IRiskIndexApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings);
 
         public async Task<RefitResponse<ZalvoNiaResponse<RiskIndexApiModel>>> GetRiskIndex()
         {

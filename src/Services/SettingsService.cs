@@ -15,7 +15,7 @@ namespace ZalvoNia.Services
         {
             try
             {
-                var response = await RestService.For<ISettingsApi>(AppSettings.ZalvoNiaHttpClient).GetSettings().Polly();
+                var response = await RestService.For<ISettingsApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).GetSettings().Polly();
                 return new RefitResponse<ZalvoNiaResponse<List<SettingsApiModel>>>(response);
             }
             catch (System.Exception ex)
@@ -28,7 +28,7 @@ namespace ZalvoNia.Services
         {
             try
             {
-                var response = await RestService.For<ISettingsApi>(AppSettings.ZalvoNiaHttpClient).SaveSettings(model).Polly();
+                var response = await RestService.For<ISettingsApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).SaveSettings(model).Polly();
                 return new RefitResponse<ZalvoNiaResponse<object>>(response);
             }
             catch (System.Exception ex)

@@ -15,7 +15,7 @@ namespace ZalvoNia.Services
         {
             try
             {
-                var response = await RestService.For<IThreatIntelligenceApi>(AppSettings.ZalvoNiaHttpClient).GetThreatIntelligence(DateTimeOffset.Now.ToUnixTimeSeconds().ToString()).Polly();
+                var response = await RestService.For<IThreatIntelligenceApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).GetThreatIntelligence(DateTimeOffset.Now.ToUnixTimeSeconds().ToString()).Polly();
 
                 return new RefitResponse<ZalvoNiaResponse<ThreatIntelligenceApiModel>>(response);
             }
@@ -29,7 +29,7 @@ namespace ZalvoNia.Services
         {
             try
             {
-                var response = await RestService.For<IThreatIntelligenceApi>(AppSettings.ZalvoNiaHttpClient).ThreatLevel().Polly();
+                var response = await RestService.For<IThreatIntelligenceApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).ThreatLevel().Polly();
                 return new RefitResponse<ZalvoNiaResponse<ThreatLevelNewAPIModel>>(response);
             }
             catch (System.Exception ex)

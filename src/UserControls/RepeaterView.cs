@@ -7,6 +7,8 @@ using Xamarin.Forms;
 
 namespace ZalvoNia.UserControls
 {
+    using View = Xamarin.Forms.View;
+
     public class RepeaterView : StackLayout
     {
         #region Bindable Properties

@@ -1,6 +1,5 @@
 using ZalvoNia.Constants;
 using ZalvoNia.Customs;
-using ZalvoNia.Customs.Models;
 using ZalvoNia.Enums;
 using Xamarin.Forms;
 

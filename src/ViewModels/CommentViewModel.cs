@@ -1,8 +1,6 @@
 using System;
 using ZalvoNia.Constants;
 using ZalvoNia.Customs;
-using ZalvoNia.Customs.Extensions;
-using ZalvoNia.Customs.Models;
 using ZalvoNia.Enums;
 using ZalvoNia.Resources;
 using Xamarin.Forms;

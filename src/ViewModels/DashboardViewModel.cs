@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using ZalvoNia.Attributes;
 using ZalvoNia.Constants;
 using ZalvoNia.Customs;
-using ZalvoNia.Exceptions;
 using ZalvoNia.Interfaces;
 using ZalvoNia.Interfaces.Services;
 using ZalvoNia.Model;

@@ -1,7 +1,5 @@
 using ZalvoNia.Constants;
 using ZalvoNia.Customs;
-using ZalvoNia.Customs.Models;
-using ZalvoNia.Customs.Validations;
 using ZalvoNia.Enums;
 using Xamarin.Forms;
 

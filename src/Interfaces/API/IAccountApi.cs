@@ -1,39 +1,40 @@
-using ZalvoNia.Models;
-using System.Threading.Tasks;
 using Refit;
+using System.Threading.Tasks;
+using ZalvoNia.Models;
 
 namespace ZalvoNia.Interfaces.API
 {
     public interface IAccountApi
     {
-        [Post("/api/Token/Login")]
+        [Post("/Account/Login")]
         Task<ApiResponse<ZalvoNiaResponse<TokenApiModel>>> Login(TokenBM model);
 
-        [Get("/api/Token/Refresh")]
+        [Post("/Account/Refresh")]
         Task<ApiResponse<ZalvoNiaResponse<TokenApiModel>>> Refresh(RefreshTokenBM model);
 
-        [Get("/api/Token/Logout")]
+        [Get("/account/Logout?mobiledeviceId={mobiledeviceId}")]
         Task<ApiResponse<ZalvoNiaResponse<object>>> Logout(string mobiledeviceId);
 
-        [Post("/api/Account/Register")]
-        Task<ApiResponse<ZalvoNiaResponse<object>>> Register(AccountRegisterBM model);
+        [Post("/account/Register")]
+        Task<ApiResponse<ZalvoNiaResponse<object>>> Register([Body] AccountRegisterBM model);
 
-        [Post("/api/Account/ChangePassword")]
-        Task<ApiResponse<ZalvoNiaResponse<object>>> ChangePassword(ChangePasswordBM model);
+        [Post("/account/ChangePassword")]
+        Task<ApiResponse<ZalvoNiaResponse<object>>> ChangePassword([Body] ChangePasswordBM model);
 
-        [Post("/api/Account/resetrequest")]
+        [Headers("Content-Type: application/x-www-form-urlencoded")]
+        [Post("/account/AddResetRequest?username={username}")]
         Task<ApiResponse<ZalvoNiaResponse<object>>> AddResetRequest(string username);
 
-        [Get("/api/Account/UserElements")]
+        [Get("/account/GetUserElements")]
         Task<ApiResponse<ZalvoNiaResponse<UserElementsApiModel>>> UserElements();
 
-        [Get("/api/Account/Assignable")]
+        [Get("/account/getAssignable")]
         Task<ApiResponse<ZalvoNiaResponse<AssignableUsersApiModel>>> Assignable();
 
-        [Get("/api/Account/UserPasswordPolicy")]
+        [Get("/account/getUserPasswordPolicy")]
         Task<ApiResponse<ZalvoNiaResponse<PasswordPolicyApiModel>>> UserPasswordPolicy();
 
-        [Post("/api/Account/ResetPassword")]
-        Task<ApiResponse<ZalvoNiaResponse<object>>> ResetPassword(ResetPasswordBM model);
+        [Post("/account/ResetPassword")]
+        Task<ApiResponse<ZalvoNiaResponse<object>>> ResetPassword([Body] ResetPasswordBM model);
     }
 }

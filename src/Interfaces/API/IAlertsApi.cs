@@ -1,13 +1,12 @@
-using ZalvoNia.Models;
-using Refit;
 using System.Threading.Tasks;
+using Refit;
+using ZalvoNia.Models;
 
 namespace ZalvoNia.Interfaces.API
 {
     public interface IAlertsApi
     {
-        [Get("/api/Alerts/{severity}")]
+        [Get("/alerts/severity/{severity}")]
         Task<ApiResponse<ZalvoNiaResponse<AlertsSeverityApiModel>>> Severity(string severity);
-
     }
 }

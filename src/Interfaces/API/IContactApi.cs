@@ -1,12 +1,12 @@
-using ZalvoNia.Models;
 using Refit;
+using ZalvoNia.Models;
 using System.Threading.Tasks;
 
 namespace ZalvoNia.Interfaces.API
 {
     public interface IContactApi
     {
-        [Post("/api/ContactUs/Send")]
-        Task<ApiResponse<ZalvoNiaResponse<ContactUsApiModel>>> Send(ContactUsBM model);
+        [Post("/contact/ContactUs")]
+        Task<ApiResponse<ZalvoNiaResponse<ContactUsApiModel>>> Send([Body] ContactUsBM model);
     }
 }

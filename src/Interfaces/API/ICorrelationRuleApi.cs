@@ -1,12 +1,12 @@
-using ZalvoNia.Models;
-using Refit;
 using System.Threading.Tasks;
+using Refit;
+using ZalvoNia.Models;
 
 namespace ZalvoNia.Interfaces.API
 {
     public interface ICorrelationRuleApi
     {
-        [Get("/api/CorrelationRules/{id}")]
+        [Get("/correlationrule/{id}")]
         Task<ApiResponse<ZalvoNiaResponse<CorrelationRuleApiModel>>> CorrelationRule(string id);
     }
 }

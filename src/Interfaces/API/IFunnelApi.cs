@@ -1,12 +1,12 @@
-using ZalvoNia.Models;
-using Refit;
 using System.Threading.Tasks;
+using Refit;
+using ZalvoNia.Models;
 
 namespace ZalvoNia.Interfaces.API
 {
     public interface IFunnelApi
     {
-        [Get("/api/Funnel")]
+        [Get("/funnel/get")]
         Task<ApiResponse<ZalvoNiaResponse<FunnelAlertsIncidentsApiModel>>> Funnel();
     }
 }

@@ -6,13 +6,13 @@ namespace ZalvoNia.Interfaces.API
 {
     public interface IIncidentsApi
     {
-        [Get("/api/Incidents/Status")]
+        [Get("/incidents/status/{status}")]
         Task<ApiResponse<ZalvoNiaResponse<IncidentsStatusApiModel>>> Status(string status);
 
-        [Get("/api/Incidents/{id}")]
+        [Get("/incidents/{id}")]
         Task<ApiResponse<ZalvoNiaResponse<IncidentApiModel>>> Incident(string id);
 
-        [Post("/api/Incidents/Assign")]
-        Task<ApiResponse<ZalvoNiaResponse<IncidentAssignApiViewModel>>> Assign(AssignIncidentBM model);
+        [Post("/incidents/assign")]
+        Task<ApiResponse<ZalvoNiaResponse<IncidentAssignApiViewModel>>> Assign([Body] AssignIncidentBM model);
     }
 }

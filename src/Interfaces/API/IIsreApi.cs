@@ -1,12 +1,12 @@
 using ZalvoNia.Models;
-using System.Threading.Tasks;
 using Refit;
+using System.Threading.Tasks;
 
 namespace ZalvoNia.Interfaces.API
 {
     public interface IIsreApi
     {
-        [Get("/api/ISRE/Level")]
+        [Get("/isre/GetLevel")]
         Task<ApiResponse<ZalvoNiaResponse<ISREVM>>> GetLevel();
     }
 }

@@ -1,12 +1,12 @@
-using ZalvoNia.Models;
-using System.Threading.Tasks;
 using Refit;
+using System.Threading.Tasks;
+using ZalvoNia.Models;
 
 namespace ZalvoNia.Interfaces.API
 {
     public interface IRegionApi
     {
-        [Get("/api/Region/{username}")]
+        [Get("/Region/GetUserRegion?username={username}")]
         Task<ApiResponse<ZalvoNiaResponse<RegionApiModel>>> GetUserRegion(string username);
     }
 }

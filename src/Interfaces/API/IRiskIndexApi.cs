@@ -6,10 +6,10 @@ namespace ZalvoNia.Interfaces.API
 {
     public interface IRiskIndexApi
     {
-        [Get("/api/RiskIndex/RiskIndex")]
+        [Get("/riskIndex/GetRiskIndex")]
         Task<ApiResponse<ZalvoNiaResponse<RiskIndexApiModel>>> GetRiskIndex();
 
-        [Get("/api/RiskIndex/RiskScore")]
+        [Get("/riskIndex/GetRiskScore")]
         Task<ApiResponse<ZalvoNiaResponse<RiskScoreApiModel>>> GetRiskScore();
     }
 }

@@ -1,16 +1,16 @@
-using ZalvoNia.Models;
+using Refit;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Refit;
+using ZalvoNia.Models;
 
 namespace ZalvoNia.Interfaces.API
 {
     public interface ISettingsApi
     {
-        [Get("/api/Settings/Settings")]
+        [Get("/settings/GetSettings")]
         Task<ApiResponse<ZalvoNiaResponse<List<SettingsApiModel>>>> GetSettings();
 
-        [Post("/api/Settings/SaveSettings")]
-        Task<ApiResponse<ZalvoNiaResponse<object>>> SaveSettings(List<SettingsApiModel> model);
+        [Post("/settings/SaveSettings")]
+        Task<ApiResponse<ZalvoNiaResponse<object>>> SaveSettings([Body] List<SettingsApiModel> model);
     }
 }

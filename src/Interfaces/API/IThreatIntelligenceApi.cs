@@ -1,15 +1,15 @@
-using ZalvoNia.Models;
 using Refit;
+using ZalvoNia.Models;
 using System.Threading.Tasks;
 
 namespace ZalvoNia.Interfaces.API
 {
     public interface IThreatIntelligenceApi
     {
-        [Get("/api/ThreatIntelligence/{unixTimeStamp}")]
+        [Get("/threatintelligence/{unixTimeStamp}")]
         Task<ApiResponse<ZalvoNiaResponse<ThreatIntelligenceApiModel>>> GetThreatIntelligence(string unixTimeStamp);
-
-        [Get("/api/ThreatIntelligence/ThreatLevel")]
+        
+        [Get("/threatintelligence/threatlevel")]
         Task<ApiResponse<ZalvoNiaResponse<ThreatLevelNewAPIModel>>> ThreatLevel();
     }
 }

@@ -1,12 +1,12 @@
 using System.Threading.Tasks;
-using ZalvoNia.Models;
 using Refit;
+using ZalvoNia.Models;
 
 namespace ZalvoNia.Interfaces.Services
 {
     public interface IISREService
     {
-        [Get("/api/Analysis")]
+        [Get("/isre/GetLevel")]
         Task<RefitResponse<ZalvoNiaResponse<ISREVM>>> GetLevel();
     }
 }

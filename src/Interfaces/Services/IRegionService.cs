@@ -1,12 +1,12 @@
-using ZalvoNia.Models;
 using Refit;
 using System.Threading.Tasks;
+using ZalvoNia.Models;
 
 namespace ZalvoNia.Interfaces.Services
 {
     public interface IRegionService
     {
-        [Get("/api/User/{username}/Region")]
+        [Get("/Region/GetUserRegion?username={username}")]
         Task<RefitResponse<ZalvoNiaResponse<RegionApiModel>>> GetUserRegion(string username);
     }
 }

@@ -1,8 +1,6 @@
 using Autofac;
 using ZalvoNia.Helpers;
 using ZalvoNia.View.Pages;
-using ZalvoNia.View.Pages.Devices;
-using ZalvoNia.View.Pages.ThreatIntelligence;
 using ZalvoNia.ViewModels.Pages;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

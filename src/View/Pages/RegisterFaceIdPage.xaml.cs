@@ -1,7 +1,6 @@
 using Autofac;
 using ZalvoNia.Helpers;
 using ZalvoNia.ViewModels.Pages;
-using ZalvoNia.ViewModels.PageViewModelBases;
 using Xamarin.Forms.Xaml;
 
 namespace ZalvoNia.View.Pages

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using Autofac;
 using ZalvoNia.Constants;
-using ZalvoNia.Helpers.Styles;
 using ZalvoNia.ViewModels.Pages;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

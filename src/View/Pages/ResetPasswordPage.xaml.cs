@@ -1,6 +1,5 @@
 using Autofac;
 using ZalvoNia.Helpers;
-using ZalvoNia.Helpers.Settings;
 using ZalvoNia.Resources;
 using ZalvoNia.ViewModels.Pages;
 using System.ComponentModel;

@@ -9,7 +9,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ZalvoNia.View.Popups
 {
-    [XamlFilePath("View\\Popups\\AssignIncidentPopup.xaml")]
     public partial class AssignIncidentPopup : PopupPage
     {
         private AssignIncidentPopupViewModel viewModel;

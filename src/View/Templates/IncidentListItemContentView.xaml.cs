@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ZalvoNia.View.Templates
 {
-	[XamlFilePath("View\\Templates\\IncidentListItemContentView.xaml")]
 	public partial class IncidentListItemContentView : ContentView
 	{
 		public static readonly BindableProperty CellBackgroundColorProperty = BindableProperty.Create("CellBackgroundColor", typeof(Color), typeof(IncidentListItemContentView), null, BindingMode.OneWay, null, null, null, null, null);

@@ -1,7 +1,11 @@
+using Xamarin.Forms;
+
 namespace ZalvoNia.ViewModels.Charts
 {
     public class ChartLegendViewModel : ChartViewModel
     {
+        public Color Color { get; set; }
+
         public ChartLegendViewModel()
         {
         }

@@ -8,6 +8,7 @@ using ZalvoNia.UserControls;
 using ZalvoNia.View.Pages;
 using ZalvoNia.ViewModels.Popups;
 using ZalvoNia.ViewModels.Pages.Base;
+using ZalvoNia.ViewModels.UserControls;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -31,6 +32,42 @@ namespace ZalvoNia.ViewModels.Pages
         private ObservableCollection<AlertsCorrelationViewModel> _correlationData;
         private string _correlationRuleId;
         private bool loading = false;
+
+        public AlertsMainPageViewModel(
+            INavigationService navigationService,
+            IDialogService dialogService,
+            IStorageService storageService,
+            IAlertsService alertsService,
+            ICorrelationRuleService correlationRuleService)
+            : base(navigationService, dialogService, storageService)
+        {
+            _alertsService = alertsService;
+            _correlationRuleService = correlationRuleService;
+
+            PageTitle = StringResources.Alerts;
+
+            AlertsOptions = new ObservableCollection<CustomSegmentView>
+            {
+                new CustomSegmentView(new CustomSegmentViewModel(StringResources.AlertsAll, ImageResources.AlertsAll, true)),
+                new CustomSegmentView(new CustomSegmentViewModel(StringResources.AlertsCritical, ImageResources.AlertsCritical)),
+                new CustomSegmentView(new CustomSegmentViewModel(StringResources.AlertsHigh, ImageResources.AlertsHigh)),
+                new CustomSegmentView(new CustomSegmentViewModel(StringResources.AlertsMedium, ImageResources.AlertsMedium)),
+                new CustomSegmentView(new CustomSegmentViewModel(StringResources.AlertsLow, ImageResources.AlertsLow))
+            };
+
+            ChartData = new ObservableCollection<AlertsModel>();
+            CorrelationData = new ObservableCollection<AlertsCorrelationViewModel>();
+        }
+
+        public Color Color0 => AppTheme.PaletteColor3;
+
+        public Color Color1 => AppTheme.ChartColorCritical;
+
+        public Color Color2 => AppTheme.ChartColorHigh;
+
+        public Color Color3 => AppTheme.ChartColorMedium;
+
+        public Color Color4 => AppTheme.ChartColorInformative;
 
 
         public double ListViewHeight
@@ -337,7 +374,7 @@ namespace ZalvoNia.ViewModels.Pages
             CorrelationRuleId = "";
             CorrelationRuleName = "";
 
-            Device.BeginInvokeOnMainThread(async () => await _navigationService.ShowPopupWithDataAsync(model));
+            Device.BeginInvokeOnMainThread(async () => await _navigationService.ShowPopupWithDataAsync<AlertPopupViewModel>(model));
         }
     }
 }

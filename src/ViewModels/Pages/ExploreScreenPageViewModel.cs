@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using ZalvoNia.Abstractions.ViewModels.Base;
 using ZalvoNia.Attributes;
 using ZalvoNia.Constants;
 using ZalvoNia.Interfaces.Services;

@@ -40,7 +40,20 @@ namespace ZalvoNia.ViewModels.Pages
         private string _isreLevelArrowImage;
         private string _creLevelText;
         private string _creLevel;
+        private Color _barChartColor = Color.Yellow;
         #endregion Private Members
+
+        public ISREPageViewModel(
+            Interfaces.Services.INavigationService navigationService,
+            Interfaces.Services.IDialogService dialogService,
+            Interfaces.Services.IStorageService storageService,
+            Interfaces.Services.IISREService isreService)
+            : base(navigationService, dialogService, storageService)
+        {
+            _isreService = isreService;
+
+            PageTitle = StringResources.ISRE;
+        }
 
         #region Properties
 
@@ -104,6 +117,15 @@ namespace ZalvoNia.ViewModels.Pages
         }
 
         public Xamarin.Forms.Color IsreAppBackgroundColor => Color.FromRgb(34, 40, 49);
+
+        public ObservableCollection<Color> Colors_Isre => new ObservableCollection<Color>
+        {
+            AppTheme.ChartColorInformative,
+            AppTheme.ChartColorMedium,
+            AppTheme.ChartColorHigh,
+            AppTheme.ChartColorCritical,
+            AppTheme.PaletteColor3
+        };
 
         public ObservableCollection<IsreChartViewModel> ChartData_DoughnutChartData
         {

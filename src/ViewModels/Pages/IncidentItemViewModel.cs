@@ -1,4 +1,3 @@
-using ZalvoNia.Abstractions.ViewModels.Base;
 using ZalvoNia.Constants;
 using ZalvoNia.Enums;
 using ZalvoNia.Interfaces.Services;

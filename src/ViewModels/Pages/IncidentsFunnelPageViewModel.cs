@@ -1,4 +1,3 @@
-using ZalvoNia.Abstractions.ViewModels.Base;
 using ZalvoNia.Attributes;
 using ZalvoNia.Constants;
 using ZalvoNia.Interfaces.Services;
@@ -76,6 +75,8 @@ namespace ZalvoNia.ViewModels.Pages
         }
         #endregion
         private readonly IFunnelService _funnelService;
+
+        public ObservableCollection<Xamarin.Forms.Color> CustomColors { get; set; }
 
         public IncidentsFunnelPageViewModel(INavigationService navigationService,
             IDialogService dialogService,

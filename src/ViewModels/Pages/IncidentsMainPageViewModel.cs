@@ -16,6 +16,7 @@ using ZalvoNia.View.Pages;
 using ZalvoNia.ViewModels.Charts;
 using ZalvoNia.ViewModels.Pages.Base;
 using ZalvoNia.ViewModels.Popups;
+using ZalvoNia.ViewModels.UserControls;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -33,7 +34,7 @@ namespace ZalvoNia.ViewModels.Pages
     public class IncidentsMainPageViewModel : RiskIndexBasePageViewModel
     {
         private readonly Interfaces.Services.IIncidentsService _incidentsService;
-        private ObservableCollection<UserControls.CustomSegmentView> _incidentsOptions;
+        private ObservableCollection<ZalvoNia.UserControls.CustomSegmentView> _incidentsOptions;
         private int _selectedIncidentsOption;
         private string _incidentsCount;
         private string _incidentsTitle;
@@ -53,6 +54,40 @@ namespace ZalvoNia.ViewModels.Pages
         /// write from any thread.
         /// </summary>
         public volatile bool loading;
+
+        public IncidentsMainPageViewModel(
+            Interfaces.Services.INavigationService navigationService,
+            Interfaces.Services.IDialogService dialogService,
+            Interfaces.Services.IStorageService storageService,
+            Interfaces.Services.IIncidentsService incidentsService)
+            : base(navigationService, dialogService, storageService)
+        {
+            _incidentsService = incidentsService;
+
+            PageTitle = StringResources.Incidents;
+
+            IncidentsOptions = new ObservableCollection<ZalvoNia.UserControls.CustomSegmentView>
+            {
+                new ZalvoNia.UserControls.CustomSegmentView(new CustomSegmentViewModel(StringResources.IncidentUnassigned, ImageResources.IncidentUnassigned, true)),
+                new ZalvoNia.UserControls.CustomSegmentView(new CustomSegmentViewModel(StringResources.IncidentAssigned, ImageResources.IncidentAssigned)),
+                new ZalvoNia.UserControls.CustomSegmentView(new CustomSegmentViewModel(StringResources.IncidentClosed, ImageResources.IncidentClosed))
+            };
+
+            InformativeSeverityIncidentsData = new ObservableCollection<AlertsModel>();
+            MediumSeverityIncidentsData = new ObservableCollection<AlertsModel>();
+            HighSeverityIncidentsData = new ObservableCollection<AlertsModel>();
+            CriticalSeverityIncidentsData = new ObservableCollection<AlertsModel>();
+            _incidentsDetails = new List<IncidentItemViewModel>();
+            IncidentsData = new ObservableCollection<IncidentItemViewModel>();
+        }
+
+        public Color Color1_Incidents => Constants.AppTheme.ChartColorInformative;
+
+        public Color Color2_Incidents => Constants.AppTheme.ChartColorMedium;
+
+        public Color Color3_Incidents => Constants.AppTheme.ChartColorHigh;
+
+        public Color Color4_Incidents => Constants.AppTheme.ChartColorCritical;
 
         public double ListViewHeight
         {
@@ -74,7 +109,7 @@ namespace ZalvoNia.ViewModels.Pages
             }
         }
 
-        public ObservableCollection<UserControls.CustomSegmentView> IncidentsOptions
+        public ObservableCollection<ZalvoNia.UserControls.CustomSegmentView> IncidentsOptions
         {
             get
             {

@@ -38,6 +38,18 @@ namespace ZalvoNia.ViewModels.Pages
         /// empty, the next change unselects nothing.
         /// </summary>
         private string _currentSelectedBinding;
+        private Color _selectedColor;
+        private Color _unselectedColor;
+        private Color _colorStateOfThreadAlert;
+        private Color _colorStateOfRiskIndex;
+        private Color _colorStateOfIsre;
+        private Color _colorStateOfIncidentsGraph;
+        private Color _colorStateOfIncidents;
+        private Color _colorStateOfAlerts;
+        private Color _colorStateOfThreatIntel;
+        private Color _colorStateOfUserProfile;
+        private Color _colorStateOfContactUs;
+        private Color _colorStateOfLogout;
 
         public bool IsAutoLogin
         {

@@ -19,10 +19,6 @@ using ZalvoNia.Helpers;
 using ZalvoNia.Resources;
 
 using ZalvoNia.Models;
-using ZalvoNia.Models.Subscription;
-using ZalvoNia.Constants.Endpoints;
-using ZalvoNia.Controls;
-using ZalvoNia.Models.Common;
 
 using Rg.Plugins.Popup.Services;
 

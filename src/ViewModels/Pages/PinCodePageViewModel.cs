@@ -25,8 +25,6 @@ using ZalvoNia.Resources;
 
 using System.Windows.Input;
 using ZalvoNia.Models;
-using ZalvoNia.Models.Subscription;
-using ZalvoNia.Constants.Endpoints;
 
 using Rg.Plugins.Popup.Services;
 

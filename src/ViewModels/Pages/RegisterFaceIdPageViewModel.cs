@@ -22,9 +22,6 @@ using ZalvoNia.Models;
 
 using Xamarin.Forms.Internals;
 using Refit;
-using ZalvoNia.Models.Subscription;
-using ZalvoNia.Constants.Endpoints;
-using ZalvoNia.Models.Common;
 using Plugin.Fingerprint;
 using Plugin.Fingerprint.Abstractions;
 

@@ -59,6 +59,34 @@ namespace ZalvoNia.ViewModels.Pages
         private ObservableCollection<NoOfIncidentsChartViewModel> _chartData2_ScoreBreakdown = null;
         private ObservableCollection<NoOfIncidentsChartViewModel> _chartData3_ScoreBreakdown = null;
         private ObservableCollection<RiskLegendViewModel> _legendData_ScoreBreakdown = null;
+
+        public RiskIndexPageViewModel(
+            INavigationService navigationService,
+            IDialogService dialogService,
+            IStorageService storageService,
+            IRiskIndexService riskIndexService)
+            : base(navigationService, dialogService, storageService)
+        {
+            _riskIndexService = riskIndexService;
+
+            PageTitle = StringResources.Risk_Index;
+
+            AlertResponsivenessOptions = new ObservableCollection<CustomSegmentView>
+            {
+                new CustomSegmentView(new ViewModels.UserControls.CustomSegmentViewModel("All", ImageResources.RiskAlertAll, true)),
+                new CustomSegmentView(new ViewModels.UserControls.CustomSegmentViewModel("On time", ImageResources.RiskAlertOntime)),
+                new CustomSegmentView(new ViewModels.UserControls.CustomSegmentViewModel("Overdue", ImageResources.RiskAlertOverdue)),
+                new CustomSegmentView(new ViewModels.UserControls.CustomSegmentViewModel("Overtime", ImageResources.RiskAlertOvertime))
+            };
+
+            ChartData_AlertResponsiveness = new ObservableCollection<AlertItemChartViewModel>();
+            LegendData_AlertResponsiveness = new ObservableCollection<RiskLegendViewModel>();
+            ChartData1_ScoreBreakdown = new ObservableCollection<NoOfIncidentsChartViewModel>();
+            ChartData2_ScoreBreakdown = new ObservableCollection<NoOfIncidentsChartViewModel>();
+            ChartData3_ScoreBreakdown = new ObservableCollection<NoOfIncidentsChartViewModel>();
+            LegendData_ScoreBreakdown = new ObservableCollection<RiskLegendViewModel>();
+        }
+
         public int AlertResponsivenessIndex
         {
             get => _alertResponsivenessIndex;

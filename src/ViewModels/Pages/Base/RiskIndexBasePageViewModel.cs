@@ -4,11 +4,23 @@ using Rg.Plugins.Popup.Services;
 using System.Threading.Tasks;
 using ZalvoNia.View.Pages;
 using Xamarin.Forms;
+using ZalvoNia.Constants;
 
 namespace ZalvoNia.ViewModels.Pages.Base
 {
     public class RiskIndexBasePageViewModel : BaseNavigationPageViewModel
     {
+        protected Color _colorLow => AppTheme.ChartColorInformative;
+        protected Color _colorMedium => AppTheme.ChartColorMedium;
+        protected Color _colorHigh => AppTheme.ChartColorHigh;
+        protected Color _colorCritical => AppTheme.ChartColorCritical;
+
+        public Color ColorAssignment => AppTheme.PaletteColor3;
+        public Color ColorFinalReview => AppTheme.PaletteColor4;
+        public Color ColorClose => AppTheme.PaletteColor1;
+
+        public System.Collections.Generic.List<Color> Colors_AlertResponsiveness => new System.Collections.Generic.List<Color> { _colorLow, _colorMedium, _colorHigh, _colorCritical };
+
         public GridLength RiskindexRowHeight
         {
             get

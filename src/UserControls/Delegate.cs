@@ -1,4 +1,0 @@
-namespace ZalvoNia.UserControls
-{
-    public delegate void RepeaterViewItemAddedEventHandler(object sender, RepeaterViewItemAddedEventArgs args);
-}

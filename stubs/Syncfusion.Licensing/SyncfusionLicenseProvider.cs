@@ -1,0 +1,17 @@
+// Stand-in for Syncfusion.Licensing (not served here): keeps the registered key and validates nothing.
+
+namespace Syncfusion.Licensing
+{
+    public static class SyncfusionLicenseProvider
+    {
+        private static string _licenseKey;
+
+        /// <summary>The key last given to RegisterLicense; nothing checks it.</summary>
+        public static string LicenseKey => _licenseKey;
+
+        public static void RegisterLicense(string licenseKey)
+        {
+            _licenseKey = licenseKey;
+        }
+    }
+}
