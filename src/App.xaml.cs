@@ -40,6 +40,8 @@ namespace ZalvoNia
         public App()
         {
             InitializeComponent();
+            Resources["DarkThemePage"] = new ControlTemplate(CreateDarkPageLayout);
+            Resources["LightThemeRootMenuPage"] = new ControlTemplate(CreateNavigationPageLayout);
             IsOnResume = true;
         }
 
@@ -48,7 +50,7 @@ namespace ZalvoNia
             AppInitialise();
 
             IsFromStart = true;
-            await AppNavigate();
+            await PrepareForegroundAsync();
         }
 
         protected override async void OnSleep()

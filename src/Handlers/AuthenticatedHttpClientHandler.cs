@@ -98,9 +98,10 @@ namespace ZalvoNia.Handlers
                                 // The new token is stored before the retry, so later requests pick
                                 // it up through the header check at the start of SendAsync.
                                 _storageService.AuthToken = tokenResponse.Result.AccessToken;
+                                _storageService.RefreshToken = tokenResponse.Result.RefreshToken;
 
                                 //create new request
-                                var newRequest = new HttpRequestMessage(request.Method, request.RequestUri);
+                                var newRequest = new HttpRequestMessage(request.Method, request.RequestUri) { Content = request.Content };
 
                                 //apply excisting Authentication header to new request
                                 newRequest.Headers.Authorization = new AuthenticationHeaderValue("Bearer", _storageService.AuthToken);

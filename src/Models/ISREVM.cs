@@ -12,7 +12,7 @@ namespace ZalvoNia.Models
         public CRELevel RiskLevel { get; set; }
         public CRELevel RiskLevelPrevious { get; set; }
         public List<PieChartVM> Observables { get; set; }
-        public CREArrow Arrow { get; private set; }
+        public CREArrow Arrow { get; set; }
     }
 
     public class PieChartVM

@@ -15,7 +15,7 @@ namespace ZalvoNia.Models
 
         public UserElementAccessViewModel ElementAccess(string name)
         {
-            var userElement = UserElements.FirstOrDefault(x => x.Name == name);
+            var userElement = UserElements?.FirstOrDefault(x => x.Name == name);
             if (userElement == null)
             {
                 return new UserElementAccessViewModel
@@ -24,7 +24,7 @@ namespace ZalvoNia.Models
                     MessageText = string.Empty
                            };
             }
-            var message = Messages.FirstOrDefault(x => x.Id == userElement.MessageId);
+            var message = Messages?.FirstOrDefault(x => x.Id == userElement.MessageId);
             return new UserElementAccessViewModel
                        {
                            HasAccess = userElement.HasAccess,

@@ -18,7 +18,7 @@ namespace ZalvoNia.Intercaces.Services
 			if (typeof(T) == typeof(Enum))
 				return AppSettings.AddOrUpdateValue(name, Convert.ToInt32(value));
 
-			if (value == null) return false;
+			if (value == null) return AppSettings.AddOrUpdateValue(name, string.Empty);
 
 			var data = JsonConvert.SerializeObject(value);
 			return AppSettings.AddOrUpdateValue(name, data);
@@ -225,6 +225,7 @@ namespace ZalvoNia.Intercaces.Services
 			UserElements = null;
 			CurrentMenu = "";
 			UserType = UserType.Explore;
+			ChangeAutoLogin();
 		}
 
 		public void Login(string username, bool autoLogin, string authToken, string refreshToken, UserType userType)

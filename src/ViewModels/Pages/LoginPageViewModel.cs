@@ -212,7 +212,7 @@ namespace ZalvoNia.ViewModels.Pages
                 // instance, not the injected service, under AppSettings.FirebaseTokenName with a
                 // null default.
                 var storageService = new Intercaces.Services.StorageService();
-                var installId = storageService.Get<string>(AppSettings.FirebaseTokenName, null);
+                var installId = storageService.Get(AppSettings.FirebaseTokenName, null);
 
                 // Without a token no login request is made; the dialog's answer is not used and
                 // the method returns.

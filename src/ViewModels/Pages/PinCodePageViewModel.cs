@@ -378,11 +378,7 @@ namespace ZalvoNia.ViewModels.Pages
                     // runs with false.
                     if (_popOnClose)
                     {
-                        App.IsAuthConfirmed = true;
-                        App.IsFromStart = false;
-                        PinCodeWarningHandle(false);
-                        await _navigationService.ClosePageAsync(false);
-                        PushHandler.PushAction?.Invoke(false);
+                        await CloseConfirmedAsync();
                         return;
                     }
                     // Otherwise HandleNavigation sets the same flags and chooses between the push
@@ -455,7 +451,7 @@ namespace ZalvoNia.ViewModels.Pages
             if (result.Authenticated)
             {
                 if (_popOnClose)
-                    await _navigationService.ClosePageAsync(false);
+                    await CloseConfirmedAsync();
                 else
                     HandleNavigation();
             }
@@ -559,12 +555,22 @@ namespace ZalvoNia.ViewModels.Pages
             if (result.Authenticated)
             {
                 if (_popOnClose)
-                    await _navigationService.ClosePageAsync(false);
+                    await CloseConfirmedAsync();
                 else
                     HandleNavigation();
             }
         }
         #endregion
+
+        private async Task CloseConfirmedAsync()
+        {
+            Xamarin.Forms.Application.Current.Properties["SleepDate"] = null;
+            App.IsAuthConfirmed = true;
+            App.IsFromStart = false;
+            PinCodeWarningHandle(false);
+            await _navigationService.ClosePageAsync(false);
+            PushHandler.PushAction?.Invoke(false);
+        }
 
         private async void HandleNavigation()
         {

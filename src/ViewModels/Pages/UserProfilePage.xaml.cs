@@ -538,6 +538,7 @@ namespace ZalvoNia.ViewModels.Pages
         private async void SaveAutoLogin()
         {
             _storageService.AutoLogin = AutoLogin;
+            _storageService.ChangeAutoLogin();
             _storageService.FingerprintEnabled = IsFingerprint;
             _storageService.FaceIdEnabled = IsFaceId;
 
