@@ -55,5 +55,11 @@ namespace Rg.Plugins.Popup.Pages
         {
             BackgroundClicked?.Invoke(this, EventArgs.Empty);
         }
+
+        /// <summary>Not handled by default, so the back button closes the popup.</summary>
+        protected override bool OnBackButtonPressed()
+        {
+            return false;
+        }
     }
 }

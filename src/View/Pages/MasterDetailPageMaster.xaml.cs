@@ -57,7 +57,7 @@ namespace ZalvoNia.View.Pages
 
             menu.Children.Add(CreateMenuRow(0, "IsreCommand", ImageResources.IsreLevel, StringResources.ISRE, "ColorStateOfIsre"));
             menu.Children.Add(CreateMenuRow(1, "ThreatAlertCommand", ImageResources.ThreatAlert, StringResources.Threat_Alert, "ColorStateOfThreatAlert"));
-            menu.Children.Add(CreateMenuRow(2, "FunnelCommand", ImageResources.Funnel, StringResources.Incidents_Funnel_Graph, "ColorStateOfIncidentsGraph"));
+            menu.Children.Add(CreateMenuRow(2, "FunnelCommand", ImageResources.Funnel, StringResources.Incidents_Funnel, "ColorStateOfIncidentsGraph"));
             menu.Children.Add(CreateMenuRow(3, "IncidentsCommand", ImageResources.Incidents, StringResources.Incidents, "ColorStateOfIncidents"));
             menu.Children.Add(CreateMenuRow(4, "AlertsCommand", ImageResources.Alerts, StringResources.Alerts, "ColorStateOfAlerts"));
             menu.Children.Add(CreateMenuRow(5, "ThreatIntelligenceCommand", ImageResources.ThreatIntelligence, StringResources.Threat_Intelligence, "ColorStateOfThreatIntel"));
