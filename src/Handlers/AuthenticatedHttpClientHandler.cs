@@ -99,6 +99,7 @@ namespace ZalvoNia.Handlers
                                 // it up through the header check at the start of SendAsync.
                                 _storageService.AuthToken = tokenResponse.Result.AccessToken;
                                 _storageService.RefreshToken = tokenResponse.Result.RefreshToken;
+                                _storageService.ChangeAutoLogin();
 
                                 //create new request
                                 var newRequest = new HttpRequestMessage(request.Method, request.RequestUri) { Content = request.Content };
