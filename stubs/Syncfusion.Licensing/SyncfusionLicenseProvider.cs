@@ -6,9 +6,6 @@ namespace Syncfusion.Licensing
     {
         private static string _licenseKey;
 
-        /// <summary>The key last given to RegisterLicense; nothing checks it.</summary>
-        public static string LicenseKey => _licenseKey;
-
         public static void RegisterLicense(string licenseKey)
         {
             _licenseKey = licenseKey;

@@ -1,6 +1,6 @@
-// Stand-in for the Android platform head: the phone's fingerprint sensor behind Plugin.Fingerprint's
-// CrossFingerprint.Current. A request waits, shown on the screen, until the user's finger answers it
-// (`finger ok|fail`) or the prompt is cancelled.
+// Stand-in for the Android platform head: the phone's fingerprint (or, with the start option `--sensor face`, face)
+// sensor behind Plugin.Fingerprint's CrossFingerprint.Current. A request waits, shown on the screen, until the user
+// answers it (`finger ok|fail`) or the prompt is cancelled.
 using System.Threading.Tasks;
 using Plugin.Fingerprint.Abstractions;
 
@@ -10,15 +10,23 @@ namespace ZalvoNia.Host
     {
         private TaskCompletionSource<FingerprintAuthenticationResult> _pending;
 
+        public HostSensor(AuthenticationType type)
+        {
+            Type = type;
+        }
+
+        /// <summary>Fingerprint or Face.</summary>
+        public AuthenticationType Type { get; }
+
         /// <summary>The request that waits for a finger, or null.</summary>
         public AuthenticationRequestConfiguration Request { get; private set; }
 
         #region IFingerprint
 
-        /// <summary>The phone has an enrolled fingerprint reader.</summary>
+        /// <summary>The phone has an enrolled sensor.</summary>
         public Task<bool> IsAvailableAsync(bool allowAlternativeAuthentication = false) => Task.FromResult(true);
 
-        public Task<AuthenticationType> GetAuthenticationTypeAsync() => Task.FromResult(AuthenticationType.Fingerprint);
+        public Task<AuthenticationType> GetAuthenticationTypeAsync() => Task.FromResult(Type);
 
         public Task<FingerprintAuthenticationResult> AuthenticateAsync(AuthenticationRequestConfiguration authRequestConfig)
         {

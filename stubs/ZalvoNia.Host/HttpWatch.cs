@@ -1,5 +1,5 @@
-// Stand-in for the Android platform head: counts the app's HTTP requests in flight (System.Net.Http's
-// diagnostic events), so that the screen knows the app is still waiting for the network.
+// Stand-in for the Android platform head: counts the app's HTTP requests in flight and notes when the last one
+// answered (System.Net.Http's diagnostic events), so that the screen knows the app is still waiting for the network.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -11,8 +11,15 @@ namespace ZalvoNia.Host
     {
         private static HttpWatch _instance;
         private static int _inFlight;
+        private static long _lastAnswer;
 
         public static int InFlight => Volatile.Read(ref _inFlight);
+
+        /// <summary>
+        /// When the last request answered off the main thread ended (Stopwatch ticks): its response is read and then
+        /// posted to the main queue.
+        /// </summary>
+        public static long LastAnswer => Volatile.Read(ref _lastAnswer);
 
         public static void Start()
         {
@@ -31,7 +38,12 @@ namespace ZalvoNia.Host
             if (value.Key == "System.Net.Http.HttpRequestOut.Start")
                 Interlocked.Increment(ref _inFlight);
             else if (value.Key == "System.Net.Http.HttpRequestOut.Stop")
+            {
+                // A response answered on the main thread is handed on there; one answered elsewhere is posted to it.
+                if (!(SynchronizationContext.Current is MainQueue))
+                    Volatile.Write(ref _lastAnswer, Stopwatch.GetTimestamp());
                 Interlocked.Decrement(ref _inFlight);
+            }
         }
 
         public void OnCompleted()

@@ -2,6 +2,7 @@
 // and the SynchronizationContext that brings async continuations back to it.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Threading;
 
 namespace ZalvoNia.Host
@@ -17,6 +18,7 @@ namespace ZalvoNia.Host
         private bool _executing;
         private int _operations;
         private long _lastActivity = Environment.TickCount64;
+        private long _lastPost;
 
         #endregion
 
@@ -32,6 +34,9 @@ namespace ZalvoNia.Host
 
         /// <summary>Async void methods started on the main thread and not finished yet.</summary>
         public int Operations => Volatile.Read(ref _operations);
+
+        /// <summary>When an action was last queued (Stopwatch ticks).</summary>
+        public long LastPost => Volatile.Read(ref _lastPost);
 
         /// <summary>Called with each exception that escapes a queued action.</summary>
         public Action<Exception> Crashed { get; set; }
@@ -69,6 +74,7 @@ namespace ZalvoNia.Host
             {
                 _actions.Enqueue(action);
                 _lastActivity = Environment.TickCount64;
+                _lastPost = Stopwatch.GetTimestamp();
                 Monitor.Pulse(_lock);
             }
         }

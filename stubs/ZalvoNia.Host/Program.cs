@@ -1,9 +1,11 @@
 // Stand-in for the Android platform head: the start command. It starts the app on its text screen, prints the
 // screen, then runs one command per line of standard input (printing the screen after each, and again whenever
-// it changes while idle) until `quit` or the end of the input. Option: --data DIR (the data folder).
+// it changes while idle) until `quit` or the end of the input. Options: --data DIR (the data folder), --sensor face
+// (the phone's sensor is a face sensor, not a fingerprint reader).
 using System;
 using System.Collections.Concurrent;
 using System.Threading;
+using Plugin.Fingerprint.Abstractions;
 
 namespace ZalvoNia.Host
 {
@@ -12,13 +14,16 @@ namespace ZalvoNia.Host
         public static void Main(string[] args)
         {
             string dataDir = null;
+            var sensor = AuthenticationType.Fingerprint;
             for (var i = 0; i < args.Length - 1; i++)
             {
                 if (args[i] == "--data")
                     dataDir = args[i + 1];
+                else if (args[i] == "--sensor" && args[i + 1] == "face")
+                    sensor = AuthenticationType.Face;
             }
 
-            var screen = Screen.Start(dataDir);
+            var screen = Screen.Start(dataDir, sensor);
             var shown = screen.Text;
             Console.WriteLine(shown);
             Console.WriteLine($"({Screen.Commands})");

@@ -9,6 +9,7 @@ using System.Linq;
 using System.Threading;
 using Acr.UserDialogs;
 using Plugin.Fingerprint;
+using Plugin.Fingerprint.Abstractions;
 using Plugin.Settings;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
@@ -29,7 +30,7 @@ namespace ZalvoNia.Host
 
         private static Screen _started;
         private readonly MainQueue _queue = new MainQueue();
-        private readonly HostSensor _sensor = new HostSensor();
+        private readonly HostSensor _sensor;
         private readonly HostDialogs _dialogs;
         private readonly List<string> _events = new List<string>();
         private List<Page> _shown = new List<Page>();
@@ -39,9 +40,10 @@ namespace ZalvoNia.Host
 
         #endregion
 
-        private Screen()
+        private Screen(AuthenticationType sensor)
         {
             _dialogs = new HostDialogs(Print);
+            _sensor = new HostSensor(sensor);
         }
 
         #region Public API
@@ -65,11 +67,12 @@ namespace ZalvoNia.Host
         /// <summary>
         /// Starts the app as the platform would, in a fresh or kept data folder (default: ZALVONIA_DATA_DIR, else
         /// &lt;local app data&gt;/ZalvoNia), with the API stand-in in-process unless ZALVONIA_API_HOST is set.
-        /// Returns once the first screen is idle. The app is static: one at a time, the next after Stop.
+        /// The phone's sensor is a fingerprint reader, or a face sensor. Returns once the first screen is idle. The
+        /// app is static: one at a time, the next after Stop.
         /// </summary>
-        public static Screen Start(string dataDir = null)
+        public static Screen Start(string dataDir = null, AuthenticationType sensor = AuthenticationType.Fingerprint)
         {
-            var screen = new Screen();
+            var screen = new Screen(sensor);
             if (Interlocked.CompareExchange(ref _started, screen, null) != null)
                 throw new InvalidOperationException("The app is static: Stop the running one first.");
             try
@@ -190,8 +193,10 @@ namespace ZalvoNia.Host
         #region Main thread
 
         /// <summary>
-        /// Waits until the main queue has been quiet for a while and no HTTP request is in flight: 100 ms when every
-        /// running async void method waits for the user (an open dialog or fingerprint prompt), else 1 s; at most 30 s.
+        /// Waits until the app is idle: no loading indicator, no HTTP request under way nor a response not yet handed
+        /// to the main queue, no running async void method beyond those that wait for the user (an open dialog or
+        /// fingerprint prompt), and the main queue quiet for 100 ms while such a dialog or prompt is open, else 1 s;
+        /// at most 30 s.
         /// </summary>
         private void WaitIdle()
         {
@@ -199,8 +204,10 @@ namespace ZalvoNia.Host
             while (!HasQuit && Environment.TickCount64 < deadline)
             {
                 Thread.Sleep(10);
-                var waitsForUser = _queue.Operations <= _dialogs.OpenCount + (_sensor.Request != null ? 1 : 0);
-                if (HttpWatch.InFlight == 0 && _queue.IsQuietFor(waitsForUser ? 100 : 1000))
+                var prompts = _dialogs.OpenCount + (_sensor.Request != null ? 1 : 0);
+                var busy = _dialogs.Loading != null || HttpWatch.InFlight > 0 || HttpWatch.LastAnswer > _queue.LastPost
+                           || _queue.Operations > prompts;
+                if (!busy && _queue.IsQuietFor(prompts > 0 ? 100 : 1000))
                     return;
             }
         }
@@ -286,7 +293,7 @@ namespace ZalvoNia.Host
                     break;
                 case "finger" when rest is "ok" or "fail":
                     if (!_sensor.Answer(rest == "ok"))
-                        Print("finger: nothing asks for a fingerprint");
+                        Print("finger: nothing asks for the sensor");
                     break;
                 case "quit":
                     HasQuit = true;
@@ -416,7 +423,10 @@ namespace ZalvoNia.Host
             _app.SendOnAppLinkRequestReceived(parsed);
         }
 
-        /// <summary>What the platform's notification handler does with a notification (PAGE, ROW, message text).</summary>
+        /// <summary>
+        /// What the platform's notification handler does with a tapped notification (PAGE, ROW, message text): the app
+        /// comes to the foreground (resumed if it was in the background) with it.
+        /// </summary>
         private void Push(string line)
         {
             var parts = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
@@ -425,6 +435,7 @@ namespace ZalvoNia.Host
                 Print("push: push PAGE ROW [MESSAGE]");
                 return;
             }
+            Resume();
             _app.IsOnNotification = true;
             PushHandler.HandlePinCodeNotification();
             PushHandler.PushData = new NotificationModel(parts[0], parts[1], parts.Length > 2 ? parts[2] : null, null);

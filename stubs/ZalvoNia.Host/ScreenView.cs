@@ -62,9 +62,9 @@ namespace ZalvoNia.Host
             var master = _app.MainPage as MasterDetailPage;
             if (_sensor.Request is Plugin.Fingerprint.Abstractions.AuthenticationRequestConfiguration request)
             {
-                _text.AppendLine("== fingerprint ==");
+                _text.AppendLine($"== {_sensor.Type.ToString().ToLowerInvariant()} ==");
                 Line(request.Reason);
-                Line("waiting for a finger: finger ok|fail");
+                Line("waiting for the sensor: finger ok|fail");
                 Add(new Item { Label = request.CancelTitle ?? "Cancel", Tap = () => _sensor.Answer(false) });
             }
             else if (_dialogs.Top is HostDialogs.Dialog dialog)

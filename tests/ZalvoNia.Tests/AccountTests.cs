@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
+using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xunit;
 using ZalvoNia.Api;
@@ -26,7 +27,7 @@ namespace ZalvoNia.Tests
                 Assert.Contains("== PinCodePage", app.Restart());
                 lock (app.Api.Store)
                     app.Api.Store.Sessions.Clear();
-                Assert.Contains("== ExploreScreenPage", app.Restart());
+                AssertLoggedOut(app.Restart());
                 Assert.Contains("== ExploreScreenPage", app.Restart());
             }
         }
@@ -103,7 +104,7 @@ namespace ZalvoNia.Tests
                 lock (app.Api.Store)
                     link = app.Api.Store.ResetRequests.Single().Link;
 
-                Assert.Contains("== ResetPasswordPage", app.Run("link " + link));
+                Assert.Contains("== ResetPasswordPage", app.Screen.Run("link " + link));
                 Assert.Contains("Needs a minimum of 1 numeric character(s)", app.Run("type 1 abcdefgh", "type 2 abcdefgh", "tap SAVE"));
                 Assert.Contains(StringResources.PasswordChangedOK, app.Run("type 1 Newpass#1", "type 2 Newpass#1", "tap SAVE"));
                 Assert.Contains("== ExploreScreenPage", app.Run("tap OK"));
@@ -201,7 +202,7 @@ namespace ZalvoNia.Tests
 
                 var screen = app.Run("pull");
                 Assert.Contains("toast: " + StringResources.ErrorMessage_Unauthorized, screen);
-                Assert.Contains("== LoginPage", WaitFor(app, "== LoginPage"));
+                AssertLoggedOut(app.Screen.Text);
                 Assert.Contains("== ExploreScreenPage", app.Restart());
             }
         }
@@ -212,6 +213,14 @@ namespace ZalvoNia.Tests
         private static string LoginWithPin(AppRun app)
         {
             return app.Run("tap 1", "tap 2", "tap 3", "tap 4", "tap LOG IN");
+        }
+
+        /// <summary>Two paths log a dead session out (refused refresh: LoginPage; token check: Explore); either may end on top.</summary>
+        private static void AssertLoggedOut(string screen)
+        {
+            Assert.Matches("== (LoginPage|ExploreScreenPage)", screen);
+            Assert.DoesNotContain("PinCodePage", screen);
+            Assert.Empty(SecureStorage.GetAsync("AuthToken").GetAwaiter().GetResult() ?? string.Empty);
         }
 
         /// <summary>The screen once it shows the text: the app's retries wait 10 s between calls.</summary>

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using Plugin.Fingerprint.Abstractions;
 using Xunit;
 using ZalvoNia.Api;
 using ZalvoNia.Host;
@@ -21,25 +22,28 @@ namespace ZalvoNia.Tests
 
         public string DataDir { get; }
 
-        public AppRun()
+        private readonly AuthenticationType _sensor;
+
+        public AppRun(AuthenticationType sensor = AuthenticationType.Fingerprint)
         {
+            _sensor = sensor;
             Api = ApiServer.StartAsync().GetAwaiter().GetResult();
             Environment.SetEnvironmentVariable("ZALVONIA_API_HOST", Api.Url);
             DataDir = Path.Combine(Path.GetTempPath(), "zalvonia-test-" + Guid.NewGuid().ToString("N"));
-            Screen = Screen.Start(DataDir);
+            Screen = Screen.Start(DataDir, _sensor);
         }
 
         /// <summary>Runs the commands one after another and returns the last screen.</summary>
         public string Run(params string[] commands)
         {
-            return commands.Aggregate(Screen.Text, (_, command) => Screen.Run(command));
+            return commands.Aggregate(string.Empty, (_, command) => Screen.Run(command));
         }
 
         /// <summary>Stops the app and starts it again on the same data folder and API, as a user reopens it.</summary>
         public string Restart()
         {
             Screen.Stop();
-            Screen = Screen.Start(DataDir);
+            Screen = Screen.Start(DataDir, _sensor);
             return Screen.Text;
         }
 

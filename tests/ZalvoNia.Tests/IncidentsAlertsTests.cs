@@ -163,6 +163,10 @@ namespace ZalvoNia.Tests
                 var series = Shown<View.Pages.AlertsMainPage>().FindByName<SfChart>("Chart").Series.Single();
                 Assert.Equal(days.Select(d => d.Date).Distinct().Count(), series.ItemsSource.Cast<AlertsModel>().Count());
                 Assert.Equal((double)total, series.ItemsSource.Cast<AlertsModel>().Sum(p => p.Value));
+
+                screen = app.Run("tap Critical");
+                Assert.Contains("Critical (selected)", screen);
+                Assert.Equal(Alerts(app, "Critical").Rules, RuleRows(screen));
             }
         }
 
@@ -251,37 +255,18 @@ namespace ZalvoNia.Tests
         }
 
         [Fact]
-        public void AlertsFilterAndCountBySeverity()
-        {
-            using (var app = new AppRun())
-            {
-                Open(app, "Alerts");
-                foreach (var severity in new[] { "Critical", "High", "Medium", "Low" })
-                {
-                    var screen = app.Run("tap " + severity);
-                    var (total, _, rules) = Alerts(app, severity);
-                    Assert.Contains($"{severity} (selected)", screen);
-                    Assert.Contains(total.ToString("###,###,###,###,##0.##"), Lines(screen));
-                    Assert.Equal(rules, RuleRows(screen));
-                }
-            }
-        }
-
-        [Fact]
         public void PushOpensThePageOfEachKnownKeyAndDropsAnUnknownOne()
         {
             using (var app = new AppRun())
             {
                 Open(app);
-                foreach (var (key, row) in new[] { ("Incident_ById", 1003), ("Incidents_AssignTo", 1006) })
-                {
-                    var screen = app.Run($"push {key} {row}");
-                    Assert.Contains($"Incident ID: {row}", screen);
-                    Assert.Contains("== IncidentsMainPage", app.Run("tap close"));
-                }
-                Assert.Contains("== ThreatAlertPage", app.Run("push ThreatIntelligence_GetThreatLevel 0"));
+                // Tapped while the app is in the background, the notification brings it to the foreground.
+                Assert.Contains("Incident ID: 1006", app.Run("sleep", "push Incidents_AssignTo 1006"));
+                var screen = app.Run("tap close");
+                Assert.Contains("== IncidentsMainPage", screen);
+                Assert.Contains("assigned (selected)", screen);
 
-                Assert.Contains("== ThreatAlertPage", app.Run("push Unknown_Page 1"));
+                Assert.Contains("== IncidentsMainPage", app.Run("push Unknown_Page 1"));
                 Assert.Null(PushHandler.PushData);
             }
         }

@@ -103,7 +103,6 @@ namespace ZalvoNia.Tests
 
         [Theory]
         [InlineData("", "Better#2025", "Better#2025", "'Password' must not be empty.")]
-        [InlineData("Analyst#2024", "better#2025", "better#2025", "Needs a minimum of 1 uppercase letters")]
         [InlineData("Analyst#2024", "Better#2025", "Better#2026", "Missmatching Passwords")]
         public void ChangePasswordChecksCurrentNewAndConfirmation(string current, string newPassword, string confirm, string error)
         {

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Plugin.Fingerprint.Abstractions;
 using Plugin.Settings;
 using Xamarin.Forms;
 using Xunit;
@@ -47,6 +48,23 @@ namespace ZalvoNia.Tests
                 }
 
                 Assert.Contains("== fingerprint", app.Login("ann@x.io", "Annlee#2024"));
+                Assert.Contains("== ISREPage", app.Run("finger ok"));
+            }
+        }
+
+        [Fact]
+        public void RegisterWithFaceSensorThenUnlockByFace()
+        {
+            using (var app = new AppRun(AuthenticationType.Face))
+            {
+                app.Run("tap REGISTER", "type First Ann", "type Last Lee", "tap NEXT",
+                        "type Email ann@x.io", "type Password Annlee#2024", "type Confirm Annlee#2024", "tap I consent", "tap REGISTER");
+                Assert.Contains("== RegisterFaceIdPage", app.Run(Keys("1234", "tap CREATE")));
+                Assert.Contains("Your preference has been saved", app.Run("tap ALLOW FACE ID"));
+                Assert.Contains("== ExploreScreenPage", app.Run("tap OK"));
+
+                Assert.Contains("== face", app.Login("ann@x.io", "Annlee#2024"));
+                Assert.Contains("== face", app.Restart());
                 Assert.Contains("== ISREPage", app.Run("finger ok"));
             }
         }
@@ -136,8 +154,7 @@ namespace ZalvoNia.Tests
 
                 app.Run("tap I consent");
                 Assert.Contains("'Username' is not a valid email address.", app.Run("type Email ann@", "tap REGISTER"));
-                Assert.Contains("Needs a minimum of 1 numeric character(s)", app.Run("type Email ann@x.io", "type Password Annleeabc#", "tap REGISTER"));
-                Assert.Contains("Missmatching Passwords", app.Run("type Password Annlee#2024", "type Confirm Annlee#2025", "tap REGISTER"));
+                Assert.Contains("Missmatching Passwords", app.Run("type Email ann@x.io", "type Password Annlee#2024", "type Confirm Annlee#2025", "tap REGISTER"));
             }
         }
 

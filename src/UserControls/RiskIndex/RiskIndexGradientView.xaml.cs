@@ -151,7 +151,7 @@ namespace ZalvoNia.UserControls.RiskIndex
                     p = 100;
                 }
 
-                percentageString = ((int)p).ToString() + " %";
+                percentageString = ((int)Math.Round(p)).ToString() + " %";
             }
             else
             {

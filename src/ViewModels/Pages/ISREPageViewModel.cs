@@ -40,7 +40,7 @@ namespace ZalvoNia.ViewModels.Pages
         private string _isreLevelArrowImage;
         private string _creLevelText;
         private string _creLevel;
-        private Color _barChartColor = Color.Yellow;
+        private Color _barChartColor;
         #endregion Private Members
 
         public ISREPageViewModel(

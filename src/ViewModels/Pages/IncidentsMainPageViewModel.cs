@@ -481,7 +481,6 @@ namespace ZalvoNia.ViewModels.Pages
                 }
                 else if (pushNotificationData.IsPage("Incidents_AssignTo"))
                 {
-                    SelectedIncidentsOption = 1;
                     _dialogService.ShowLoading(StringResources.API_Loading_Text);
                     var response = await _incidentsService.Incident(pushNotificationData.Row);
                     _dialogService.HideLoading();
@@ -501,6 +500,8 @@ namespace ZalvoNia.ViewModels.Pages
                         }
                     }
                     _storageService.CurrentNotification = null; // clear notifcaion
+                    loading = false;
+                    SelectedIncidentsOption = 1;
                 }
             }
         }
