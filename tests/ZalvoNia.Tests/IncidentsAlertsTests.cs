@@ -264,7 +264,7 @@ namespace ZalvoNia.Tests
                 Assert.Contains("Incident ID: 1006", app.Run("sleep", "push Incidents_AssignTo 1006"));
                 var screen = app.Run("tap close");
                 Assert.Contains("== IncidentsMainPage", screen);
-                Assert.Contains("assigned (selected)", screen);
+                Assert.Contains("] assigned (selected)", screen);
 
                 Assert.Contains("== IncidentsMainPage", app.Run("push Unknown_Page 1"));
                 Assert.Null(PushHandler.PushData);
