@@ -99,7 +99,7 @@ namespace ZalvoNia
         {
             if (uri.ToString().ToLower().Contains("newPassword".ToLower()))
             {
-                var queryParts = uri.Query.Substring(1).Split('&').Select(q => q.Split('=')).ToDictionary(q => q.FirstOrDefault(), q => q.Skip(1).FirstOrDefault());
+                var queryParts = uri.Query.TrimStart('?').Split('&').Select(q => q.Split('=')).GroupBy(q => q.FirstOrDefault()).ToDictionary(g => g.Key, g => g.First().Skip(1).FirstOrDefault());
                 if (queryParts.Count == 1)
                 {
                     if (queryParts.First().Key.ToLower() == "resetToken".ToLower())

@@ -23,17 +23,20 @@ namespace ZalvoNia.Extensions
 
         public static long AverageSafe(this IEnumerable<long> longs)
         {
-            // Each item is divided by the count before summing, using integer arithmetic, so [3,
-            // 3, 3] gives 3 but [1, 2] gives 0 + 1 = 1. An empty sequence returns 0 without
-            // dividing, and the sequence is enumerated twice.
+            // Each item is divided by the count before summing, using integer arithmetic, and the
+            // remainders are summed and divided at the end, so [1, 1, 1] gives 1 and [1, 2] gives
+            // 1. An empty sequence returns 0 without dividing, and the sequence is enumerated
+            // twice.
             long count = longs.Count();
             long avergage = 0;
+            long remainder = 0;
 
             foreach (long item in longs) {
                 avergage += item / count;
+                remainder += item % count;
             }
 
-            return avergage;
+            return count == 0 ? 0 : avergage + remainder / count;
         }
     }
 }

@@ -45,8 +45,8 @@ namespace ZalvoNia.Extensions {
                     continue;
                 }
 
-                // Has Private Set method
-                if (targetProperty.GetSetMethod(true) != null && targetProperty.GetSetMethod(true).IsPrivate) {
+                // Has non-public Set method
+                if (targetProperty.GetSetMethod(true) != null && !targetProperty.GetSetMethod(true).IsPublic) {
                     continue;
                 }
 

@@ -1,6 +1,6 @@
 /*
- * Awaits a task under a Polly policy that catches any exception and, up to retryCount times, waits
- * delaySeconds before awaiting it again. The onRetry callback does nothing.
+ * Calls a request under a Polly policy that catches any exception and, up to retryCount times, waits
+ * delaySeconds before calling it again. The onRetry callback does nothing.
  */
 using System;
 using System.Threading.Tasks;
@@ -11,7 +11,7 @@ namespace ZalvoNia.Extensions
     public static class TaskExtensions
     {
         public async static Task<T> Polly<T>(
-            this Task<T> task,
+            this Func<Task<T>> task,
             int retryCount = 1,
             int delaySeconds = 10)
         => await Policy.Handle<Exception>()
@@ -21,6 +21,6 @@ namespace ZalvoNia.Extensions
                     {
                         return;
                     })
-                .ExecuteAsync(async () => await task);
+                .ExecuteAsync(async () => await task());
     }
 }

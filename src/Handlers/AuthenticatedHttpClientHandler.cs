@@ -103,6 +103,8 @@ namespace ZalvoNia.Handlers
 
                                 //create new request
                                 var newRequest = new HttpRequestMessage(request.Method, request.RequestUri) { Content = request.Content };
+                                foreach (var header in request.Headers)
+                                    newRequest.Headers.TryAddWithoutValidation(header.Key, header.Value);
 
                                 //apply excisting Authentication header to new request
                                 newRequest.Headers.Authorization = new AuthenticationHeaderValue("Bearer", _storageService.AuthToken);

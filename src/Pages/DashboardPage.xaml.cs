@@ -21,7 +21,7 @@ namespace ZalvoNia.Pages
             picker.Items.Add("Suspisious");
             picker.SelectedItem = picker.Items[0];
 
-            BindingContext = DI.Container.Resolve<DashboardViewModel>();
+            BindingContext = _dashbordViewModel = DI.Container.Resolve<DashboardViewModel>();
 
         }
         private void SuspiciousTapped(object sender, EventArgs e)

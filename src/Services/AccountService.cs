@@ -21,7 +21,7 @@ namespace ZalvoNia.Services
         {
             try
             {
-                var response = await RestService.For<IAccountApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).Login(model).Polly();
+                var response = await Extensions.TaskExtensions.Polly(() => RestService.For<IAccountApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).Login(model));
 
                 return new RefitResponse<ZalvoNiaResponse<TokenApiModel>>(response);
             }
@@ -34,7 +34,7 @@ namespace ZalvoNia.Services
         {
             try
             {
-                var response = await RestService.For<IAccountApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).Refresh(model).Polly();
+                var response = await Extensions.TaskExtensions.Polly(() => RestService.For<IAccountApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).Refresh(model));
 
                 return new RefitResponse<ZalvoNiaResponse<TokenApiModel>>(response);
             }
@@ -47,7 +47,7 @@ namespace ZalvoNia.Services
         {
             try
             {
-                var response = await RestService.For<IAccountApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).Logout(mobiledeviceId).Polly();
+                var response = await Extensions.TaskExtensions.Polly(() => RestService.For<IAccountApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).Logout(mobiledeviceId));
 
                 return new RefitResponse<ZalvoNiaResponse<object>>(response);
             }
@@ -60,7 +60,7 @@ namespace ZalvoNia.Services
         {
             try
             {
-                var response = await RestService.For<IAccountApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).Register(model).Polly();
+                var response = await Extensions.TaskExtensions.Polly(() => RestService.For<IAccountApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).Register(model));
 
                 return new RefitResponse<ZalvoNiaResponse<object>>(response);
             }
@@ -73,7 +73,7 @@ namespace ZalvoNia.Services
         {
             try
             {
-                var response = await RestService.For<IAccountApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).ChangePassword(model).Polly();
+                var response = await Extensions.TaskExtensions.Polly(() => RestService.For<IAccountApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).ChangePassword(model));
 
                 if (response.Content.Errors.Count == 0)
                 {
@@ -94,7 +94,7 @@ namespace ZalvoNia.Services
         {
             try
             {
-                var response = await RestService.For<IAccountApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).AddResetRequest(username).Polly();
+                var response = await Extensions.TaskExtensions.Polly(() => RestService.For<IAccountApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).AddResetRequest(username));
 
                 return new RefitResponse<ZalvoNiaResponse<object>>(response);
             }
@@ -107,7 +107,7 @@ namespace ZalvoNia.Services
         {
             try
             {
-                var response = await RestService.For<IAccountApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).UserElements().Polly();
+                var response = await Extensions.TaskExtensions.Polly(() => RestService.For<IAccountApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).UserElements());
 
                 return new RefitResponse<ZalvoNiaResponse<UserElementsApiModel>>(response);
             }
@@ -120,7 +120,7 @@ namespace ZalvoNia.Services
         {
             try
             {
-                var response = await RestService.For<IAccountApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).Assignable().Polly();
+                var response = await Extensions.TaskExtensions.Polly(() => RestService.For<IAccountApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).Assignable());
 
                 return new RefitResponse<ZalvoNiaResponse<AssignableUsersApiModel>>(response);
             }
@@ -133,7 +133,7 @@ namespace ZalvoNia.Services
         {
             try
             {
-                var response = await RestService.For<IAccountApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).UserPasswordPolicy().Polly();
+                var response = await Extensions.TaskExtensions.Polly(() => RestService.For<IAccountApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).UserPasswordPolicy());
 
                 return new RefitResponse<ZalvoNiaResponse<PasswordPolicyApiModel>>(response);
             }
@@ -146,7 +146,7 @@ namespace ZalvoNia.Services
         {
             try
             {
-                var response = await RestService.For<IAccountApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).ResetPassword(model).Polly();
+                var response = await Extensions.TaskExtensions.Polly(() => RestService.For<IAccountApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).ResetPassword(model));
 
                 return new RefitResponse<ZalvoNiaResponse<object>>(response);
             }

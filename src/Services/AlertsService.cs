@@ -17,7 +17,7 @@ namespace ZalvoNia.Services
         {
             try
             {
-                var response = await RestService.For<IAlertsApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).Severity(severity).Polly();
+                var response = await Extensions.TaskExtensions.Polly(() => RestService.For<IAlertsApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).Severity(severity));
 
                 return new RefitResponse<ZalvoNiaResponse<AlertsSeverityApiModel>>(response);
             }

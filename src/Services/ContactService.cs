@@ -17,7 +17,7 @@ namespace ZalvoNia.Services
         {
             try
             {
-                var response = await RestService.For<IContactApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).Send(model).Polly();
+                var response = await Extensions.TaskExtensions.Polly(() => RestService.For<IContactApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).Send(model));
 
                 return new RefitResponse<ZalvoNiaResponse<ContactUsApiModel>>(response);
             }

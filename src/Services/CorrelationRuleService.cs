@@ -17,7 +17,7 @@ namespace ZalvoNia.Services
         {
             try
             {
-                var response = await RestService.For<ICorrelationRuleApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).CorrelationRule(id).Polly();
+                var response = await Extensions.TaskExtensions.Polly(() => RestService.For<ICorrelationRuleApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).CorrelationRule(id));
 
                 return new RefitResponse<ZalvoNiaResponse<CorrelationRuleApiModel>>(response);
             }

@@ -17,7 +17,7 @@ namespace ZalvoNia.Services
         {
             try
             {
-                var response = await RestService.For<IFunnelApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).Funnel().Polly();
+                var response = await Extensions.TaskExtensions.Polly(() => RestService.For<IFunnelApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).Funnel());
 
                 return new RefitResponse<ZalvoNiaResponse<FunnelAlertsIncidentsApiModel>>(response);
             }

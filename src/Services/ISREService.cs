@@ -19,7 +19,7 @@ namespace ZalvoNia.Services
         {
             try
             {
-                var response = await _isreServiceApi.GetLevel().Polly();
+                var response = await Extensions.TaskExtensions.Polly(() => _isreServiceApi.GetLevel());
 
                 return new RefitResponse<ZalvoNiaResponse<ISREVM>>(response);
             }

@@ -17,7 +17,7 @@ namespace ZalvoNia.Services
         {
             try
             {
-                var response = await RestService.For<IIncidentsApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).Status(status).Polly();
+                var response = await Extensions.TaskExtensions.Polly(() => RestService.For<IIncidentsApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).Status(status));
 
                 return new RefitResponse<ZalvoNiaResponse<IncidentsStatusApiModel>>(response);
             }
@@ -30,7 +30,7 @@ namespace ZalvoNia.Services
         {
             try
             {
-                var response = await RestService.For<IIncidentsApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).Incident(id).Polly();
+                var response = await Extensions.TaskExtensions.Polly(() => RestService.For<IIncidentsApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).Incident(id));
 
                 return new RefitResponse<ZalvoNiaResponse<IncidentApiModel>>(response);
             }
@@ -43,7 +43,7 @@ namespace ZalvoNia.Services
         {
             try
             {
-                var response = await RestService.For<IIncidentsApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).Assign(model).Polly();
+                var response = await Extensions.TaskExtensions.Polly(() => RestService.For<IIncidentsApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).Assign(model));
 
                 return new RefitResponse<ZalvoNiaResponse<IncidentAssignApiViewModel>>(response);
             }

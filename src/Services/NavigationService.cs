@@ -252,6 +252,8 @@ namespace ZalvoNia.Services
                 {
                     case NavigationPage navigationPage:
                         page = navigationPage.CurrentPage;
+                        if (page is INavigationPage currentNavigationPage)
+                            currentNavigationPage.OnPopupClose();
                         break;
 
                     case MasterDetailPage mdp:

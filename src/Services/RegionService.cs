@@ -16,7 +16,7 @@ namespace ZalvoNia.Services
         {
             try
             {
-                var response = await _regionServiceApi.GetUserRegion(username).Polly();
+                var response = await Extensions.TaskExtensions.Polly(() => _regionServiceApi.GetUserRegion(username));
                 return new RefitResponse<ZalvoNiaResponse<RegionApiModel>>(response);
             }
             catch (System.Exception ex)

@@ -16,7 +16,7 @@ namespace ZalvoNia.Services
         {
             try
             {
-                var response = await _riskIndexApi.GetRiskIndex().Polly();
+                var response = await Extensions.TaskExtensions.Polly(() => _riskIndexApi.GetRiskIndex());
                 return new RefitResponse<ZalvoNiaResponse<RiskIndexApiModel>>(response);
             }
             catch (System.Exception ex)
@@ -30,7 +30,7 @@ namespace ZalvoNia.Services
         {
             try
             {
-                var response = await _riskIndexApi.GetRiskScore().Polly();
+                var response = await Extensions.TaskExtensions.Polly(() => _riskIndexApi.GetRiskScore());
                 return new RefitResponse<ZalvoNiaResponse<RiskScoreApiModel>>(response);
             }
             catch (System.Exception ex)

@@ -15,7 +15,7 @@ namespace ZalvoNia.Services
         {
             try
             {
-                var response = await RestService.For<ISettingsApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).GetSettings().Polly();
+                var response = await Extensions.TaskExtensions.Polly(() => RestService.For<ISettingsApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).GetSettings());
                 return new RefitResponse<ZalvoNiaResponse<List<SettingsApiModel>>>(response);
             }
             catch (System.Exception ex)
@@ -28,7 +28,7 @@ namespace ZalvoNia.Services
         {
             try
             {
-                var response = await RestService.For<ISettingsApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).SaveSettings(model).Polly();
+                var response = await Extensions.TaskExtensions.Polly(() => RestService.For<ISettingsApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).SaveSettings(model));
                 return new RefitResponse<ZalvoNiaResponse<object>>(response);
             }
             catch (System.Exception ex)

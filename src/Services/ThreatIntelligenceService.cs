@@ -15,7 +15,7 @@ namespace ZalvoNia.Services
         {
             try
             {
-                var response = await RestService.For<IThreatIntelligenceApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).GetThreatIntelligence(DateTimeOffset.Now.ToUnixTimeSeconds().ToString()).Polly();
+                var response = await Extensions.TaskExtensions.Polly(() => RestService.For<IThreatIntelligenceApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).GetThreatIntelligence(DateTimeOffset.Now.ToUnixTimeSeconds().ToString()));
 
                 return new RefitResponse<ZalvoNiaResponse<ThreatIntelligenceApiModel>>(response);
             }
@@ -29,7 +29,7 @@ namespace ZalvoNia.Services
         {
             try
             {
-                var response = await RestService.For<IThreatIntelligenceApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).ThreatLevel().Polly();
+                var response = await Extensions.TaskExtensions.Polly(() => RestService.For<IThreatIntelligenceApi>(AppSettings.ZalvoNiaHttpClient, AppSettings.RefitSettings).ThreatLevel());
                 return new RefitResponse<ZalvoNiaResponse<ThreatLevelNewAPIModel>>(response);
             }
             catch (System.Exception ex)

@@ -167,6 +167,15 @@ namespace ZalvoNia.Tests
         }
 
         [Fact]
+        public async Task FailedRequestIsSentAgainOnce()
+        {
+            var calls = 0;
+            var answer = await Extensions.TaskExtensions.Polly(() => ++calls == 1 ? Task.FromException<int>(new HttpRequestException()) : Task.FromResult(calls), 1, 0);
+
+            Assert.Equal(2, answer);
+        }
+
+        [Fact]
         public void PinCodeFirstOnlyAfterThirtySecondsOfSleep()
         {
             using (var app = new AppRun())

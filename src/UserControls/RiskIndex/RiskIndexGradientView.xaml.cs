@@ -128,7 +128,7 @@ namespace ZalvoNia.UserControls.RiskIndex
                 startColor = _colorLevel7;
                 endColor = _colorLevel9;
             }
-            else if (riskIndex <= 1)
+            else
             {
                 startColor = _colorLevel9;
                 endColor = _colorLevel10;

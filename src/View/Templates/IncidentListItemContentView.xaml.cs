@@ -22,7 +22,7 @@ namespace ZalvoNia.View.Templates
 			{
 				return;
 			}
-			incident.ApplySeverityColor += (() =>
+			incident.ApplySeverityColor = (() =>
 			{
 				incident.UpdateColor();
 				severityLogo.Transformations.Add(new TintTransformation()

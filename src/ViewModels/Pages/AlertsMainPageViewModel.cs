@@ -273,7 +273,7 @@ namespace ZalvoNia.ViewModels.Pages
 
             AlertTitle = GetAlertTitle(alertsSeverityData.AlertSeverityViewModel);
 
-            foreach (AlertSeverityApiModel alertsSeverityApiModel in alertsSeverityData.AlertSeverityViewModel.OrderBy(x => x.AlertDatetime).ToList())
+            foreach (AlertSeverityApiModel alertsSeverityApiModel in alertsSeverityData.AlertSeverityViewModel?.OrderBy(x => x.AlertDatetime).ToList() ?? new List<AlertSeverityApiModel>())
             {
                 ChartData.Add(new AlertsModel()
                 {

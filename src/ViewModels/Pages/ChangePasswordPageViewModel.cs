@@ -120,7 +120,7 @@ namespace ZalvoNia.ViewModels.Pages
                     StorageService storage = new StorageService();
                     string token = storage.Get(AppSettings.FirebaseTokenName , null);
                     _dialogService.ShowLoading();
-                    RefitResponse<ZalvoNiaResponse<TokenApiModel>> tokenResponse = await _accountService.Login(new TokenBM(_storageService.Username, NewPassword.Value, token.ToString()));// change passwords means that update token also;
+                    RefitResponse<ZalvoNiaResponse<TokenApiModel>> tokenResponse = await _accountService.Login(new TokenBM(_storageService.Username, NewPassword.Value, token));// change passwords means that update token also;
 
                     _dialogService.HideLoading();
 

@@ -68,7 +68,7 @@ namespace ZalvoNia.ViewModels.Pages
 
         private bool ValidationPassed()
         {
-            if (string.IsNullOrEmpty(Subject.Value) || string.IsNullOrWhiteSpace(Text.Value))
+            if (string.IsNullOrWhiteSpace(Subject.Value) || string.IsNullOrWhiteSpace(Text.Value))
             {
                 _dialogService.Toast("To submit this message please enter both fields");
                 return false;

@@ -190,7 +190,7 @@ namespace ZalvoNia.ViewModels.Pages
                 }
                 else
                 {
-                    if (response.Data.Errors != null)
+                    if (response?.Data?.Errors != null)
                     {
                         if (response.Data.Errors.Count > 0)
                         {

@@ -290,9 +290,12 @@ namespace ZalvoNia.ViewModels.Pages
                                     await _navigationService.ShowPageAsync(typeof(CreatePinCodePageViewModel), false);
                                 }
                             }
-                            else if(getElements.Data.Errors?.Count > 0)
+                            else
                             {
-                                await _dialogService.OkAlert(getElements.Data.Errors[0]);
+                                // A refused elements request undoes the stored session too.
+                                _storageService.Logout();
+                                if (getElements.Data.Errors?.Count > 0)
+                                    await _dialogService.OkAlert(getElements.Data.Errors[0]);
                             }
                         }
                         else

@@ -271,7 +271,7 @@ namespace ZalvoNia.ViewModels.Pages
                 var storageService = new Intercaces.Services.StorageService();
                 var installId = storageService.Get(AppSettings.FirebaseTokenName, null);
                 _dialogService.ShowLoading(Resources.StringResources.API_Loading_Text);
-                var response = await _accountService.Logout(installId.ToString());
+                var response = await _accountService.Logout(installId);
                 _dialogService.HideLoading();
 
                 // Local state is cleared only after a successful server logout; a logical failure
@@ -382,7 +382,7 @@ namespace ZalvoNia.ViewModels.Pages
                     break;
             }
 
-            OnPropertyChanged(nameof(property));
+            OnPropertyChanged(property);
             // Storing the name here lets the next menu instance restore the highlight in its
             // constructor.
             _storageService.CurrentMenu = property;

@@ -433,7 +433,7 @@ namespace ZalvoNia.ViewModels.Pages
 
                         _dialogService.ShowLoading();
 
-                        var loginResult = await _accountService.Login(new TokenBM(_storageService.Username, NewPassword.Value,firebaseToken.ToString()));
+                        var loginResult = await _accountService.Login(new TokenBM(_storageService.Username, NewPassword.Value,firebaseToken));
                         _dialogService.HideLoading();
                         if (loginResult.IsSuccessful)
                         {

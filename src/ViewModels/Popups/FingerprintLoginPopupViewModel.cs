@@ -134,6 +134,7 @@ namespace ZalvoNia.ViewModels.Popups
             }
 
             RaisePropertyChanged(() => WarningColor);
+            RaisePropertyChanged(() => WarningMessage);
             OnVerified?.Invoke();
         }
     }

@@ -45,7 +45,7 @@ namespace ZalvoNia.ViewModels.UserControls
                 }
                 else
                 {
-                    return SelectedColor;
+                    return UnselectedColor;
                 }
             }
         }

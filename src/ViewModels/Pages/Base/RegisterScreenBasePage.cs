@@ -72,7 +72,7 @@ namespace ZalvoNia.ViewModels.Pages.Base
 
         private async Task<bool> IsHardwareAuthExist()
         {
-            return await CrossFingerprint.Current.IsAvailableAsync(true);
+            return await CrossFingerprint.Current.IsAvailableAsync();
         }
 
         private async Task<bool> IsFingerprintAvailable()
