@@ -1,6 +1,5 @@
 using Autofac;
 using ZalvoNia.Interfaces.Services;
-using ZalvoNia.Intercaces.Services;
 using ZalvoNia.Services;
 using ZalvoNia.ViewModels;
 using ZalvoNia.ViewModels.Pages;

@@ -169,7 +169,7 @@ namespace ZalvoNia.Host
             AppSettings.SetDefaultHost();
             App.IsAuthConfirmed = false;
             PushHandler.GotNotificationDuringPinCode = false;
-            var storage = new Intercaces.Services.StorageService();
+            var storage = new Services.StorageService();
             storage.AuthToken = null;
             storage.RefreshToken = null;
             storage.CurrentNotification = null;

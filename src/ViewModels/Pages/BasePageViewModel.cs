@@ -1,5 +1,5 @@
 using ZalvoNia.Customs;
-using ZalvoNia.Intercaces.Services;
+using ZalvoNia.Services;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 

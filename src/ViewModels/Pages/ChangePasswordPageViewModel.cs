@@ -1,6 +1,6 @@
 using ZalvoNia.Attributes;
 using ZalvoNia.Customs;
-using ZalvoNia.Intercaces.Services;
+using ZalvoNia.Services;
 using ZalvoNia.Interfaces.Services;
 using ZalvoNia.Models;
 using ZalvoNia.Resources;

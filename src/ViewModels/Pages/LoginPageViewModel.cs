@@ -208,10 +208,10 @@ namespace ZalvoNia.ViewModels.Pages
         {
             if (ValidationPassed())
             {
-                // The push token is read through a new Intercaces.Services.StorageService
+                // The push token is read through a new Services.StorageService
                 // instance, not the injected service, under AppSettings.FirebaseTokenName with a
                 // null default.
-                var storageService = new Intercaces.Services.StorageService();
+                var storageService = new Services.StorageService();
                 var installId = storageService.Get(AppSettings.FirebaseTokenName, null);
 
                 // Without a token no login request is made; the dialog's answer is not used and

@@ -268,7 +268,7 @@ namespace ZalvoNia.ViewModels.Pages
             {
                 // The push token is read the same way as at login, through a new StorageService
                 // instance, and passed to the logout request.
-                var storageService = new Intercaces.Services.StorageService();
+                var storageService = new Services.StorageService();
                 var installId = storageService.Get(AppSettings.FirebaseTokenName, null);
                 _dialogService.ShowLoading(Resources.StringResources.API_Loading_Text);
                 var response = await _accountService.Logout(installId);

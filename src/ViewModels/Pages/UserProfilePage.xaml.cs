@@ -7,7 +7,7 @@ using ZalvoNia.Customs;
 using ZalvoNia.Enums;
 using ZalvoNia.Helpers;
 using ZalvoNia.Interfaces.Services;
-using ZalvoNia.Intercaces.Services;
+using ZalvoNia.Services;
 using ZalvoNia.Models;
 using ZalvoNia.Resources;
 using ZalvoNia.UserControls;

@@ -7,7 +7,7 @@ using Xamarin.Essentials;
 using ZalvoNia.Models;
 using ZalvoNia.Enums;
 
-namespace ZalvoNia.Intercaces.Services
+namespace ZalvoNia.Services
 {
 	public class StorageService : IStorageService
 	{
