@@ -3,7 +3,7 @@ using Xamarin.Forms;
 
 namespace ZalvoNia.Enums
 {
-    public static class ThreatAlertLevelEnumX
+    public static class ThreatAlertLevelEnumExtensions
     {
         public static string ToTitle(this ThreatAlertLevelEnum value)
         {
