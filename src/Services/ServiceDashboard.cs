@@ -4,16 +4,16 @@ namespace ZalvoNia.Services
 {
     public static class ServiceDashboard
     {
-        internal static Dashboard dd = new Dashboard();
+        internal static Dashboard _data = new Dashboard();
 
         public static Dashboard GetData()
         {
-            return dd;
+            return _data;
         }
 
         public static void SetData(Dashboard newData)
         {
-            dd = newData;
+            _data = newData;
         }
     }
 }
