@@ -247,7 +247,7 @@ namespace ZalvoNia
             {
                 return false;
             }
-            else if ((DateTime.UtcNow - sleepDate.Value).TotalSeconds >= 30)
+            else if ((DateTime.UtcNow - sleepDate.Value).TotalSeconds >= AppSettings.PinValidityDuration)
             {
                 return true;
             }
