@@ -5,6 +5,7 @@
 using System;
 using System.Threading.Tasks;
 using Polly;
+using ZalvoNia.Constants;
 
 namespace ZalvoNia.Extensions
 {
@@ -12,8 +13,8 @@ namespace ZalvoNia.Extensions
     {
         public async static Task<T> Polly<T>(
             this Func<Task<T>> task,
-            int retryCount = 1,
-            int delaySeconds = 10)
+            int retryCount = AppSettings.ApiRetryCount,
+            int delaySeconds = AppSettings.ApiDelaySeconds)
         => await Policy.Handle<Exception>()
                 .WaitAndRetryAsync(retryCount,
                     retryAttempt => TimeSpan.FromSeconds(delaySeconds),
