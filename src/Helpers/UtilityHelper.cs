@@ -15,13 +15,12 @@ namespace ZalvoNia.Helpers
     public static class UtilityHelper
     {
         public static Image ReturnImageButton(string resource) {
-            Image result = new Image {
+            return new Image {
                 Source = resource,
                 BackgroundColor = System.Drawing.Color.Transparent,
                 VerticalOptions = LayoutOptions.Center,
                 Aspect = Aspect.AspectFit
             };
-            return result;
         }
         public static SvgCachedImage ReturnSVGImageButton(string resource, string tintHex) {
             // EnableSolidColor makes the tint replace the image's colours with tintHex rather than
@@ -30,7 +29,7 @@ namespace ZalvoNia.Helpers
                 HexColor = tintHex,
                 EnableSolidColor = true
             };
-            SvgCachedImage result = new SvgCachedImage {
+            return new SvgCachedImage {
                 Source = resource,
                 BackgroundColor = System.Drawing.Color.Transparent,
                 VerticalOptions = LayoutOptions.Center,
@@ -40,7 +39,6 @@ namespace ZalvoNia.Helpers
                 }
 
             };
-            return result;
         }
     }
 }
