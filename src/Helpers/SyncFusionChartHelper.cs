@@ -2,6 +2,8 @@
  * Turns chart axis values into short labels with K, M or B suffixes; time labels pass through
  * unchanged.
  */
+using ZalvoNia.Constants;
+
 namespace ZalvoNia.Helpers
 {
     public class SyncFusionChartHelper
@@ -14,23 +16,22 @@ namespace ZalvoNia.Helpers
         /// </summary>
         public static string FormatNumericLabelForValue(double value)
         {
-            string returnString = "###,###,###,###,##0.##";
             if (value >= 1000000000)
             {
-                return (value / 1000000000).ToString(returnString) + "B";
+                return (value / 1000000000).ToString(AppSettings.NumericStringFormat) + "B";
             }
             else if (value >= 1000000)
             {
-                return (value / 1000000).ToString(returnString) + "M";
+                return (value / 1000000).ToString(AppSettings.NumericStringFormat) + "M";
             }
             else if (value >= 1000)
             {
-                return (value / 1000).ToString(returnString) + "K";
+                return (value / 1000).ToString(AppSettings.NumericStringFormat) + "K";
 
             }
             else
             {
-                return value.ToString(returnString);
+                return value.ToString(AppSettings.NumericStringFormat);
             }
         }
 
