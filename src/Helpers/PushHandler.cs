@@ -50,7 +50,7 @@ namespace ZalvoNia.Helpers
         /// </summary>
         public static void HandlePinCodeNotification()
         {
-            if (NavigationService.CurrentPageName is PinCodePage)
+            if (NavigationService.CurrentPage is PinCodePage)
             {
                 GotNotificationDuringPinCode = true;
             }

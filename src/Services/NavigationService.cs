@@ -20,7 +20,7 @@ namespace ZalvoNia.Services
     {
         #region Properties
 
-        public static Page CurrentPageName { get; set; }
+        public static Page CurrentPage { get; set; }
 
         #endregion
 
@@ -60,7 +60,7 @@ namespace ZalvoNia.Services
                     break;
             }
 
-            CurrentPageName = page;
+            CurrentPage = page;
             return page;
         }
 
