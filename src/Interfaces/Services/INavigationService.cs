@@ -26,7 +26,7 @@ namespace ZalvoNia.Interfaces.Services
         Task ShowPopupWithDataAsync<TViewModel>(object parameter)
             where TViewModel : BasePageViewModel;
 
-        Task ClosePopupAsync(bool animated = false);
+        Task ClosePopupAsync(bool refreshParentpage = false);
 
         Task AppendToTitle(string title);
 
