@@ -11,7 +11,7 @@ using Xamarin.Forms;
 namespace ZalvoNia.ViewModels.Pages
 {
     [Page(typeof(CreatePinCodePage))]
-    class CreatePinCodePageViewModel : RegisterScreenBasePage
+    class CreatePinCodePageViewModel : RegisterScreenBasePageViewModel
     {
         private readonly IDialogService _dialogService;
         private readonly INavigationService _navigationService;

@@ -28,7 +28,7 @@ using Plugin.Fingerprint.Abstractions;
 namespace ZalvoNia.ViewModels.Pages
 {
     [Page(typeof(RegisterFaceIdPage))]
-    public class RegisterFaceIdPageViewModel : RegisterScreenBasePage
+    public class RegisterFaceIdPageViewModel : RegisterScreenBasePageViewModel
     {
         #region Private fields
 

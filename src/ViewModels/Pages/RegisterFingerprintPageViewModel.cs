@@ -21,7 +21,7 @@ using Xamarin.Forms;
 namespace ZalvoNia.ViewModels.Pages
 {
     [Page(typeof(RegisterFingerprintPage))]
-    public class RegisterFingerprintPageViewModel : RegisterScreenBasePage
+    public class RegisterFingerprintPageViewModel : RegisterScreenBasePageViewModel
     {
         private readonly IDialogService _dialogService;
         private readonly INavigationService _navigationService;

@@ -17,7 +17,7 @@ using Xamarin.Forms;
 namespace ZalvoNia.ViewModels.Pages
 {
     [Page(typeof(RegisterPinCodePage))]
-    public class RegisterPinCodePageViewModel : RegisterScreenBasePage
+    public class RegisterPinCodePageViewModel : RegisterScreenBasePageViewModel
     {
         private readonly IDialogService _dialogService;
         private readonly INavigationService _navigationService;

@@ -15,7 +15,7 @@ using Xamarin.Forms;
 namespace ZalvoNia.ViewModels.Pages
 {
     [Page(typeof(RegisterProfilePage))]
-    public class RegisterProfilePageViewModel : RegisterScreenBasePage
+    public class RegisterProfilePageViewModel : RegisterScreenBasePageViewModel
     {
         private readonly INavigationService _navigationService;
 

@@ -16,7 +16,7 @@ using Xamarin.Forms;
 namespace ZalvoNia.ViewModels.Pages
 {
     [Page(typeof(RegisterScreenPage))]
-    public class RegisterScreenPageViewModel : RegisterScreenBasePage
+    public class RegisterScreenPageViewModel : RegisterScreenBasePageViewModel
     {
         private readonly INavigationService _navigationService;
         private readonly IDialogService _dialogService;

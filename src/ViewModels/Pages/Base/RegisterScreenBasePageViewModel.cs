@@ -15,7 +15,7 @@ using Plugin.Fingerprint.Abstractions;
 
 namespace ZalvoNia.ViewModels.Pages.Base
 {
-    public class RegisterScreenBasePage : BasePageViewModel
+    public class RegisterScreenBasePageViewModel : BasePageViewModel
     {
         public static int CurrentRegistrationStep { get; set; } = 1;
         public static AccountRegisterBM MasterRegisterBM = new AccountRegisterBM();
