@@ -40,7 +40,7 @@ namespace ZalvoNia.ViewModels.Pages
         private string _currentSelectedBinding;
         private Color _selectedColor;
         private Color _unselectedColor;
-        private Color _colorStateOfThreadAlert;
+        private Color _colorStateOfThreatAlert;
         private Color _colorStateOfRiskIndex;
         private Color _colorStateOfIsre;
         private Color _colorStateOfIncidentsGraph;
@@ -107,7 +107,7 @@ namespace ZalvoNia.ViewModels.Pages
         /// Each Color property backs one menu entry, and HandleColorChange finds it by its nameof
         /// string, so a renamed property must keep its case label in step.
         /// </summary>
-        public Color ColorStateOfThreatAlert { get => _colorStateOfThreadAlert; set { _colorStateOfThreadAlert = value; RaisePropertyChanged(() => ColorStateOfThreatAlert); } }
+        public Color ColorStateOfThreatAlert { get => _colorStateOfThreatAlert; set { _colorStateOfThreatAlert = value; RaisePropertyChanged(() => ColorStateOfThreatAlert); } }
         public Color ColorStateOfRiskIndex { get => _colorStateOfRiskIndex; set { _colorStateOfRiskIndex = value; RaisePropertyChanged(() => ColorStateOfRiskIndex); } }
         public Color ColorStateOfIsre { get => _colorStateOfIsre; set { _colorStateOfIsre = value; RaisePropertyChanged(() => ColorStateOfIsre); } }
         public Color ColorStateOfIncidentsGraph { get => _colorStateOfIncidentsGraph; set { _colorStateOfIncidentsGraph = value; RaisePropertyChanged(() => ColorStateOfIncidentsGraph); } }
@@ -151,7 +151,7 @@ namespace ZalvoNia.ViewModels.Pages
             // entry.
             _selectedColor = AppTheme.PaletteColor3;
             _unselectedColor = AppTheme.PaletteColor2;
-            _colorStateOfThreadAlert = AppTheme.PaletteColor2;
+            _colorStateOfThreatAlert = AppTheme.PaletteColor2;
             _colorStateOfRiskIndex = AppTheme.PaletteColor2;
             _colorStateOfIsre = AppTheme.PaletteColor2;
             _colorStateOfIncidentsGraph = AppTheme.PaletteColor2;

@@ -73,14 +73,14 @@ namespace ZalvoNia.ViewModels.Pages
             }
         }
 
-        private int _preselectedCountyIndex;
-        public int PreselectedCountyIndex
+        private int _preselectedCountryIndex;
+        public int PreselectedCountryIndex
         {
-            get => _preselectedCountyIndex;
+            get => _preselectedCountryIndex;
             set
             {
-                _preselectedCountyIndex = value;
-                OnPropertyChanged(nameof(PreselectedCountyIndex));
+                _preselectedCountryIndex = value;
+                OnPropertyChanged(nameof(PreselectedCountryIndex));
             }
         }
 

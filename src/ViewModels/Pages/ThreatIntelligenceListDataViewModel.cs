@@ -13,7 +13,7 @@ namespace ZalvoNia.ViewModels.Pages
         /// <summary>
         /// Backing field for EntryType; the constructor writes it directly.
         /// </summary>
-        private int _entyType;
+        private int _entryType;
         private string _entryValue1;
         private string _entryValue2;
         private string _entryValue3;
@@ -22,10 +22,10 @@ namespace ZalvoNia.ViewModels.Pages
         public int EntryType
         {
             get
-            { return _entyType; }
+            { return _entryType; }
             set
             {
-                _entyType = value;
+                _entryType = value;
                 RaisePropertyChanged(() => EntryType);
             }
         }
@@ -101,7 +101,7 @@ namespace ZalvoNia.ViewModels.Pages
         /// </summary>
         public ThreatIntelligenceListDataViewModel(int type, string value1, string value2, string value3, string value4)
         {
-            _entyType = type;
+            _entryType = type;
             _entryValue1 = value1;
             _entryValue2 = value2;
             _entryValue3 = value3;

@@ -211,13 +211,13 @@ namespace ZalvoNia.ViewModels.Pages
                 {
                     _dialogService.Toast(getAccessResult.MessageText);
 
-                    var categoryLables = result.Data.Result.CategoryLabels;
+                    var categoryLabels = result.Data.Result.CategoryLabels;
                     var categories = result.Data.Result.Categories;
 
-                    Label1 = categoryLables.FirstOrDefault(x => x.Key == "Label1")?.Value;
-                    Label2 = categoryLables.FirstOrDefault(x => x.Key == "Label2")?.Value;
-                    Label3 = categoryLables.FirstOrDefault(x => x.Key == "Label3")?.Value;
-                    Label4 = categoryLables.FirstOrDefault(x => x.Key == "Label4")?.Value;
+                    Label1 = categoryLabels.FirstOrDefault(x => x.Key == "Label1")?.Value;
+                    Label2 = categoryLabels.FirstOrDefault(x => x.Key == "Label2")?.Value;
+                    Label3 = categoryLabels.FirstOrDefault(x => x.Key == "Label3")?.Value;
+                    Label4 = categoryLabels.FirstOrDefault(x => x.Key == "Label4")?.Value;
 
                     AllData.Clear();
 
