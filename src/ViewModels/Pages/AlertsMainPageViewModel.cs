@@ -223,11 +223,11 @@ namespace ZalvoNia.ViewModels.Pages
 
             loading = true;
 
-            UserElementAccessViewModel _elementAccess = _storageService.UserElements.ElementAccess("Alerts");
+            UserElementAccessViewModel elementAccess = _storageService.UserElements.ElementAccess("Alerts");
 
-            if (!_elementAccess.HasAccess)
+            if (!elementAccess.HasAccess)
             {
-                await _dialogService.OkAlert(_elementAccess.MessageText);
+                await _dialogService.OkAlert(elementAccess.MessageText);
             }
             else
             {
@@ -241,7 +241,7 @@ namespace ZalvoNia.ViewModels.Pages
                 {
                     if (response.Data.Succeed)
                     {
-                        _dialogService.Toast(_elementAccess.MessageText);
+                        _dialogService.Toast(elementAccess.MessageText);
                         ShowAlertsData(response?.Data?.Result);
                     }
                     else
@@ -327,11 +327,11 @@ namespace ZalvoNia.ViewModels.Pages
 
         private async Task GetCorrelationRuleData()
         {
-            UserElementAccessViewModel _elementAccess = _storageService.UserElements.ElementAccess("CorrelationRule_ById");
+            UserElementAccessViewModel elementAccess = _storageService.UserElements.ElementAccess("CorrelationRule_ById");
 
-            if (!_elementAccess.HasAccess)
+            if (!elementAccess.HasAccess)
             {
-                await _dialogService.OkAlert(_elementAccess.MessageText);
+                await _dialogService.OkAlert(elementAccess.MessageText);
             }
             else
             {
@@ -343,7 +343,7 @@ namespace ZalvoNia.ViewModels.Pages
                 {
                     if (response.Data.Succeed)
                     {
-                        _dialogService.Toast(_elementAccess.MessageText);
+                        _dialogService.Toast(elementAccess.MessageText);
                         ShowCorrelationRuleData(response?.Data?.Result);
                     }
                     else

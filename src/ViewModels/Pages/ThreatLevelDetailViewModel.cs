@@ -85,11 +85,11 @@ namespace ZalvoNia.ViewModels.Pages
 
         #region Constructors
 
-        public ThreatLevelDetailViewModel(string headingText, int _index, bool _finalRow)
+        public ThreatLevelDetailViewModel(string headingText, int index, bool finalRow)
         {
             HeadingText = headingText;
-            Index = _index;
-            FinalRow = _finalRow;
+            Index = index;
+            FinalRow = finalRow;
         }
 
         #endregion Constructors

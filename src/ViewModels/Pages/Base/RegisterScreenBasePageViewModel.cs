@@ -27,20 +27,20 @@ namespace ZalvoNia.ViewModels.Pages.Base
 
         public async Task handleNavigation(int registrationStep)
         {
-            INavigationService _navigationService = DI.Container.Resolve<INavigationService>();
+            INavigationService navigationService = DI.Container.Resolve<INavigationService>();
 
             CurrentRegistrationStep = registrationStep;
 
             switch (registrationStep)
             {
                 case 1:
-                    await _navigationService.ShowPageAsync(typeof(RegisterProfilePageViewModel), false);
+                    await navigationService.ShowPageAsync(typeof(RegisterProfilePageViewModel), false);
                     break;
                 case 2:
-                    await _navigationService.ShowPageAsync(typeof(RegisterScreenPageViewModel), false);
+                    await navigationService.ShowPageAsync(typeof(RegisterScreenPageViewModel), false);
                     break;
                 case 3:
-                    await _navigationService.ShowPageAsync(typeof(RegisterPinCodePageViewModel), false);
+                    await navigationService.ShowPageAsync(typeof(RegisterPinCodePageViewModel), false);
                     break;
                 case 4:
                     var hardwareAuthExist = await IsHardwareAuthExist();
@@ -49,23 +49,23 @@ namespace ZalvoNia.ViewModels.Pages.Base
                     {
                         if(await IsFingerprintAvailable())
                         {
-                            await _navigationService.ShowPageAsync(typeof(RegisterFingerprintPageViewModel), false);
+                            await navigationService.ShowPageAsync(typeof(RegisterFingerprintPageViewModel), false);
 
                         }
                         else
                         {
-                            await _navigationService.ShowPageAsync(typeof(RegisterFaceIdPageViewModel), false);
+                            await navigationService.ShowPageAsync(typeof(RegisterFaceIdPageViewModel), false);
 
                         }
                     }
                     else
                     {
-                        await _navigationService.ShowPageAsync(typeof(ExploreScreenPageViewModel), false);
+                        await navigationService.ShowPageAsync(typeof(ExploreScreenPageViewModel), false);
 
                     }
                     break;
                 case 5:
-                    await _navigationService.ShowPageAsync(typeof(ExploreScreenPageViewModel), false);
+                    await navigationService.ShowPageAsync(typeof(ExploreScreenPageViewModel), false);
                     break;
             }
         }
