@@ -46,7 +46,7 @@ namespace ZalvoNia.ViewModels.Popups
         }
         #region commands
         public ICommand ClosePopupCommand => new Command(async () => await ClosePopup());
-        public ICommand AssignCommand => new Command(async () => await Assign());
+        public ICommand AssignCommand => new Command(async () => await SendResetRequest());
         #endregion
 
         void AddValidationRules()
@@ -54,7 +54,7 @@ namespace ZalvoNia.ViewModels.Popups
             Username.Validator = InlineValidationHelper.UsernameValidator;
         }
 
-        async Task Assign()
+        async Task SendResetRequest()
         {
             Username.Validate();
 
@@ -109,7 +109,7 @@ namespace ZalvoNia.ViewModels.Popups
                                                      StringResources.Retry,
                                                      StringResources.Cancel))
                     {
-                        await Assign();
+                        await SendResetRequest();
                     }
                 }
             }
