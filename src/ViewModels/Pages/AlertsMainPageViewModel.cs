@@ -278,9 +278,9 @@ namespace ZalvoNia.ViewModels.Pages
                 ChartData.Add(new AlertsModel()
                 {
                     DateTime = alertsSeverityApiModel.AlertDatetime,
-                    Value = (long)alertsSeverityApiModel.TotalCount,
-                    CountSiem = (long)alertsSeverityApiModel.CountSiem,
-                    CountMSS = (long)alertsSeverityApiModel.CountMSS
+                    Value = alertsSeverityApiModel.TotalCount,
+                    CountSiem = alertsSeverityApiModel.CountSiem,
+                    CountMSS = alertsSeverityApiModel.CountMSS
                 });
             }
 

@@ -161,8 +161,7 @@ namespace ZalvoNia.ViewModels.Pages
             // throw InvalidCastException.
             if (parameter != null)
             {
-                var param = (bool)parameter;
-                BackButtonVisible = param;
+                BackButtonVisible = (bool)parameter;
             }
             return base.Init(parameter);
         }

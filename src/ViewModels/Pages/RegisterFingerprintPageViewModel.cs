@@ -145,7 +145,7 @@ namespace ZalvoNia.ViewModels.Pages
             // and the default texts stay.
             if (await CrossFingerprint.Current.IsAvailableAsync(false))
             {
-                var type = await CrossFingerprint.Current.GetAuthenticationTypeAsync();
+                await CrossFingerprint.Current.GetAuthenticationTypeAsync();
 
                 await AuthenticateAsync(StringResources.Authenticate_with_Fingerprint);
             }
