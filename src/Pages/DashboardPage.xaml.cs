@@ -1,6 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 using Autofac;
+using ZalvoNia.Constants;
 using ZalvoNia.Helpers;
 using ZalvoNia.Model;
 using ZalvoNia.UserControls;
@@ -44,9 +45,9 @@ namespace ZalvoNia.Pages
             dashboard.Data = data;
             _dashbordViewModel.UpdateData(dashboard);
             resetTapMenu();
-            SelectorSuspicious.Color = Color.FromHex("#f39c12");
-            MainChart.Color = Color.FromHex("#f39c12");
-            ChartDataPoint.MarkerColor = Color.FromHex("#f39c12");
+            SelectorSuspicious.Color = Color.FromHex(ColorScheme.ColorSuspicious);
+            MainChart.Color = Color.FromHex(ColorScheme.ColorSuspicious);
+            ChartDataPoint.MarkerColor = Color.FromHex(ColorScheme.ColorSuspicious);
 
             SelectorSuspicious.IsVisible = true;
         }
@@ -55,9 +56,9 @@ namespace ZalvoNia.Pages
         {
             _dashbordViewModel.initTempData();
             resetTapMenu();
-            SelectorAll.Color = Color.FromHex("#e74c3c");
-            MainChart.Color = Color.FromHex("#e74c3c");
-            ChartDataPoint.MarkerColor = Color.FromHex("#e74c3c");
+            SelectorAll.Color = Color.FromHex(ColorScheme.ColorMain);
+            MainChart.Color = Color.FromHex(ColorScheme.ColorMain);
+            ChartDataPoint.MarkerColor = Color.FromHex(ColorScheme.ColorMain);
 
             SelectorAll.IsVisible = true;
         }
@@ -66,9 +67,9 @@ namespace ZalvoNia.Pages
         {
             resetTapMenu();
             _dashbordViewModel.initTempData();
-            SelectorFile.Color = Color.FromHex("#2ecc71");
-            MainChart.Color = Color.FromHex("#2ecc71");
-            ChartDataPoint.MarkerColor = Color.FromHex("#2ecc71");
+            SelectorFile.Color = Color.FromHex(ColorScheme.ColorFile);
+            MainChart.Color = Color.FromHex(ColorScheme.ColorFile);
+            ChartDataPoint.MarkerColor = Color.FromHex(ColorScheme.ColorFile);
 
             SelectorFile.IsVisible = true;
         }
@@ -77,9 +78,9 @@ namespace ZalvoNia.Pages
         {
             resetTapMenu();
             _dashbordViewModel.initTempData();
-            SelectorMute.Color = Color.FromHex("#e67e22");
-            MainChart.Color = Color.FromHex("#e67e22");
-            ChartDataPoint.MarkerColor = Color.FromHex("#e67e22");
+            SelectorMute.Color = Color.FromHex(ColorScheme.ColorMute);
+            MainChart.Color = Color.FromHex(ColorScheme.ColorMute);
+            ChartDataPoint.MarkerColor = Color.FromHex(ColorScheme.ColorMute);
 
 
             SelectorMute.IsVisible = true;
@@ -89,9 +90,9 @@ namespace ZalvoNia.Pages
         {
             resetTapMenu();
             _dashbordViewModel.initTempData();
-            SelectorExclamation.Color = Color.FromHex("#9b59b6");
-            MainChart.Color = Color.FromHex("#9b59b6");
-            ChartDataPoint.MarkerColor = Color.FromHex("#9b59b6");
+            SelectorExclamation.Color = Color.FromHex(ColorScheme.ColorExclamation);
+            MainChart.Color = Color.FromHex(ColorScheme.ColorExclamation);
+            ChartDataPoint.MarkerColor = Color.FromHex(ColorScheme.ColorExclamation);
 
             SelectorExclamation.IsVisible = true;
         }
