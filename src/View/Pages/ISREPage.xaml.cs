@@ -47,7 +47,7 @@ namespace ZalvoNia.View.Pages
         {
             if (this._changingBar)
             {
-                ((ChartSeries)this.ISREDonutGraph.Series[0]).SelectedDataPointIndex = e.SelectedDataPointIndex;
+                this.ISREDonutGraph.Series[0].SelectedDataPointIndex = e.SelectedDataPointIndex;
             }
             else if (this._changingDonut)
             {
@@ -60,7 +60,7 @@ namespace ZalvoNia.View.Pages
         {
             if (this._changingDonut)
             {
-                ((ChartSeries)this.ISREBarChart.Series[0]).SelectedDataPointIndex = e.SelectedDataPointIndex;
+                this.ISREBarChart.Series[0].SelectedDataPointIndex = e.SelectedDataPointIndex;
             }
             else if (this._changingBar)
             {
