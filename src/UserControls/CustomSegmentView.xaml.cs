@@ -74,17 +74,17 @@ namespace ZalvoNia.UserControls
 
         static void HandleBindingPropertyChangedDelegate(BindableObject bindable, object oldValue, object newValue)
         {
-            var stringExtension = newValue as string;
+            var resourceId = newValue as string;
             var imageControl = bindable as FFImageControl;
 
             if (Device.RuntimePlatform == "iOS")
             {
-                imageControl.Source = stringExtension + ".svg";
+                imageControl.Source = resourceId + ".svg";
 
             }
             else
             {
-                imageControl.Source = stringExtension + ".png";
+                imageControl.Source = resourceId + ".png";
             }
         }
 
