@@ -226,7 +226,7 @@ namespace ZalvoNia
         {
             var settingsService = DI.Container.Resolve<ISettingsService>();
             var settingsResponse = await settingsService.GetSettings();
-            return (settingsResponse.IsSuccessful && settingsResponse.Data.Succeed) ? true : false;
+            return settingsResponse.IsSuccessful && settingsResponse.Data.Succeed;
         }
 
         void InitMainPage(Page page)

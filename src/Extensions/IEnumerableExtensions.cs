@@ -28,15 +28,15 @@ namespace ZalvoNia.Extensions
             // 1. An empty sequence returns 0 without dividing, and the sequence is enumerated
             // twice.
             long count = longs.Count();
-            long avergage = 0;
+            long average = 0;
             long remainder = 0;
 
             foreach (long item in longs) {
-                avergage += item / count;
+                average += item / count;
                 remainder += item % count;
             }
 
-            return count == 0 ? 0 : avergage + remainder / count;
+            return count == 0 ? 0 : average + remainder / count;
         }
     }
 }

@@ -98,7 +98,7 @@ namespace ZalvoNia.Helpers
 
             if (isResume)
             {
-                var _dialogService = DI.Container.Resolve<IDialogService>();
+                var dialogService = DI.Container.Resolve<IDialogService>();
                 // An Android notification with neither title nor message has nothing to show, so
                 // it navigates at once. Otherwise the user chooses View or Close, and Close leaves
                 // PushData stored.
@@ -108,7 +108,7 @@ namespace ZalvoNia.Helpers
                         await NavigateOnPush();
                     });
                 }
-                else if (await _dialogService.Confirm(PushData.Message, "View", "Close", PushData.Title))
+                else if (await dialogService.Confirm(PushData.Message, "View", "Close", PushData.Title))
                 {
                     Device.BeginInvokeOnMainThread(async () =>
                     {
@@ -138,27 +138,27 @@ namespace ZalvoNia.Helpers
                 return;
             }
 
-            var _storageService = DI.Container.Resolve<IStorageService>();
-            var _navigationService = DI.Container.Resolve<INavigationService>();
+            var storageService = DI.Container.Resolve<IStorageService>();
+            var navigationService = DI.Container.Resolve<INavigationService>();
             
             // Go to Menu -> Incidents
             if(PushData.Page == "Incident_ById") {
-                _storageService.CurrentMenu = "ColorStateOfIncidents";
-                await _navigationService.ShowPageAsync(typeof(ViewModels.Pages.IncidentsMainPageViewModel), menuEnabled: true);
+                storageService.CurrentMenu = "ColorStateOfIncidents";
+                await navigationService.ShowPageAsync(typeof(ViewModels.Pages.IncidentsMainPageViewModel), menuEnabled: true);
             }
 
             // Go to Menu -> Threat Alert
             else if (PushData.Page == "ThreatIntelligence_GetThreatLevel")
             {
-                _storageService.CurrentMenu = "ColorStateOfThreatAlert";
-                await _navigationService.ShowPageAsync(typeof(ViewModels.Pages.ThreatAlertPageViewModel), menuEnabled: true);
+                storageService.CurrentMenu = "ColorStateOfThreatAlert";
+                await navigationService.ShowPageAsync(typeof(ViewModels.Pages.ThreatAlertPageViewModel), menuEnabled: true);
             }
 
             // Go to Menu -> Incidents
             else if (PushData.Page == "Incidents_AssignTo")
             {
-                _storageService.CurrentMenu = "ColorStateOfIncidents";
-                await _navigationService.ShowPageAsync(typeof(ViewModels.Pages.IncidentsMainPageViewModel), menuEnabled: true);
+                storageService.CurrentMenu = "ColorStateOfIncidents";
+                await navigationService.ShowPageAsync(typeof(ViewModels.Pages.IncidentsMainPageViewModel), menuEnabled: true);
             }
 
             // Wrong push object, erase it
@@ -166,7 +166,7 @@ namespace ZalvoNia.Helpers
             {
                 // An unknown Page value is cleared so it is not handled again. The early return
                 // leaves IsOnNotification unchanged.
-                _storageService.CurrentNotification = null;
+                storageService.CurrentNotification = null;
                 return;
             }
 
