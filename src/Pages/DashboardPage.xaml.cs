@@ -14,7 +14,7 @@ namespace ZalvoNia.Pages
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DashboardPage : ContentPage
     {
-        private DashboardViewModel _dashbordViewModel = new DashboardViewModel();
+        private DashboardViewModel _dashboardViewModel = new DashboardViewModel();
         public DashboardPage()
         {
             InitializeComponent();
@@ -22,7 +22,7 @@ namespace ZalvoNia.Pages
             picker.Items.Add("Suspisious");
             picker.SelectedItem = picker.Items[0];
 
-            BindingContext = _dashbordViewModel = DI.Container.Resolve<DashboardViewModel>();
+            BindingContext = _dashboardViewModel = DI.Container.Resolve<DashboardViewModel>();
 
         }
         private void SuspiciousTapped(object sender, EventArgs e)
@@ -43,7 +43,7 @@ namespace ZalvoNia.Pages
                            new ChartDataPoint("Sep", 33),
                        };
             dashboard.Data = data;
-            _dashbordViewModel.UpdateData(dashboard);
+            _dashboardViewModel.UpdateData(dashboard);
             resetTapMenu();
             SelectorSuspicious.Color = Color.FromHex(ColorScheme.ColorSuspicious);
             MainChart.Color = Color.FromHex(ColorScheme.ColorSuspicious);
@@ -54,7 +54,7 @@ namespace ZalvoNia.Pages
 
         private void AllTapped(object sender, EventArgs e)
         {
-            _dashbordViewModel.initTempData();
+            _dashboardViewModel.initTempData();
             resetTapMenu();
             SelectorAll.Color = Color.FromHex(ColorScheme.ColorMain);
             MainChart.Color = Color.FromHex(ColorScheme.ColorMain);
@@ -66,7 +66,7 @@ namespace ZalvoNia.Pages
         private void FileTapped(object sender, EventArgs e)
         {
             resetTapMenu();
-            _dashbordViewModel.initTempData();
+            _dashboardViewModel.initTempData();
             SelectorFile.Color = Color.FromHex(ColorScheme.ColorFile);
             MainChart.Color = Color.FromHex(ColorScheme.ColorFile);
             ChartDataPoint.MarkerColor = Color.FromHex(ColorScheme.ColorFile);
@@ -77,7 +77,7 @@ namespace ZalvoNia.Pages
         private void MuteTapped(object sender, EventArgs e)
         {
             resetTapMenu();
-            _dashbordViewModel.initTempData();
+            _dashboardViewModel.initTempData();
             SelectorMute.Color = Color.FromHex(ColorScheme.ColorMute);
             MainChart.Color = Color.FromHex(ColorScheme.ColorMute);
             ChartDataPoint.MarkerColor = Color.FromHex(ColorScheme.ColorMute);
@@ -89,7 +89,7 @@ namespace ZalvoNia.Pages
         private void ExclamationTapped(object sender, EventArgs e)
         {
             resetTapMenu();
-            _dashbordViewModel.initTempData();
+            _dashboardViewModel.initTempData();
             SelectorExclamation.Color = Color.FromHex(ColorScheme.ColorExclamation);
             MainChart.Color = Color.FromHex(ColorScheme.ColorExclamation);
             ChartDataPoint.MarkerColor = Color.FromHex(ColorScheme.ColorExclamation);

@@ -205,9 +205,9 @@ namespace ZalvoNia.UserControls
     /// <summary>
     /// Delegate event handler for ItemCreated event
     /// </summary>
-    /// <param name="sendder"></param>
+    /// <param name="sender"></param>
     /// <param name="e"></param>
-    public delegate void RepeaterViewItemAddedEventHandler(object sendder, RepeaterViewItemAddedEventArgs e);
+    public delegate void RepeaterViewItemAddedEventHandler(object sender, RepeaterViewItemAddedEventArgs e);
 
     /// <summary>
     /// Data model for ItemCreated event
